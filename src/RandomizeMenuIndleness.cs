@@ -1,0 +1,25 @@
+using UnityEngine;
+
+/// <summary>
+/// Menu version of the idle randomizer, with variants fired far more often than in game.
+/// </summary>
+public class RandomizeMenuIndleness : StateMachineBehaviour {
+    // OnStateEnter is called before OnStateEnter is called on any state inside this state machine
+    override public void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
+    {
+        animator.SetInteger("transition", 0);
+        animator.SetFloat("idleSpeed", Random.Range(0.3f, 0.5f));
+    }
+
+    // OnStateUpdate is called before OnStateUpdate is called on any state inside this state machine
+    override public void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
+    {
+        // Each update has a 4 in 400 chance, i.e. 1%, to set transition to a value from 1 to 4.
+        int s = Random.Range(0, 400);
+        if (s < 4)
+        {
+            animator.SetInteger("transition", s + 1);
+        }
+    }
+
+}

@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class RemoveOnAnimationComplete : MonoBehaviour
+{
+    public RemoveOnAnimationComplete() { }
+
+    /// <summary>
+    /// Destroys the whole GameObject; an animation event calling it must use this exact name.
+    /// </summary>
+    public void onAnimationFinished()
+    {
+        Destroy(gameObject);
+    }
+}

@@ -1,0 +1,35 @@
+using System.Collections.Generic;
+
+/// <summary>
+/// Reads the response's "errors" array as strings; that array must be present.
+/// </summary>
+public class ResultBase {
+
+    protected List<string> errors;
+
+	/// <summary>
+	/// jSONObject["errors"] must exist, because .list is read without a null check.
+	/// </summary>
+	public ResultBase (JSONObject jSONObject){
+
+		errors = new List <string>();
+		List <JSONObject> error_nodes = jSONObject ["errors"].list;
+		for (int i = 0; i < error_nodes.Count; i++) {
+			errors.Add (error_nodes[i].str);
+		}
+	}
+
+    public ResultBase() {
+        errors =  new List <string>();
+    }
+
+	public System.Collections.Generic.List<string> Errors {
+		get {
+			return errors;
+		}
+	}
+
+	public virtual bool hasErrors(){
+		return errors.Count > 0;
+	}
+}

@@ -1,0 +1,21 @@
+/// <summary>
+/// One transaction result whose payload is the raw "resobject" node.
+/// </summary>
+public class TransResult :ResultBase {
+
+	JSONObject resobject;
+
+	public TransResult(JSONObject jSONObject):base(jSONObject){
+		resobject = jSONObject ["resobject"];
+	}
+
+	public TransResult(){
+	}
+
+	public JSONObject Resobject {
+		get {
+			return resobject;
+		}
+	}
+
+}

@@ -1,0 +1,31 @@
+using UnityEngine.UI;
+using UnityEngine;
+
+/// <summary>
+/// Shows the login-reward coin count, rebuilt whenever the language changes.
+/// </summary>
+public class menuCoinsLabel : MonoBehaviour, LocalizationManager.ILocalizationChangeListener
+{
+  private void Start()
+  {
+    this.onLocalizationChanged();
+    LocalizationManager.Manager.AddListener((LocalizationManager.ILocalizationChangeListener) this);
+  }
+
+  private void OnDestroy()
+  {
+    LocalizationManager.Manager.RemoveListener((LocalizationManager.ILocalizationChangeListener) this);
+  }
+
+  private void Update()
+  {
+  }
+
+  public void onLocalizationChanged()
+  {
+    // The "#" in the localized text is replaced by the remote LoginRewardCoins value, so both a
+    // language switch and a remote change show through.
+    string str = LocalizationManager.GetString("menulogincoins").Replace("#", RemoteSettingsManager.Instance.GetInt("LoginRewardCoins").ToString());
+    this.GetComponent<Text>().text = str;
+  }
+}
