@@ -2,6 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
 using UnityEngine.Analytics.Experimental;
+using Assets.Code.BackendManagers;
 
 /// <summary>
 /// One power-up row in the shop, with a single pack and a three-pack; index picks the icon and the

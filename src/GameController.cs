@@ -5,6 +5,7 @@ using UnityEngine.UI;
 using UnityEngine.Analytics.Experimental;
 using UnityEngine.Purchasing;
 using DG.Tweening;
+using Assets.Code.BackendManagers;
 
 public class GameController : MonoBehaviour, IRestInterfaceListener {
 	public enum LevelStatus {levelStatusActive, levelStatusAnimating, levelStatusFailMovements, levelStatusSuccess, levelStatusBrooming, levelStatusColorizing,levelStatusChoozingColorizer,levelStatusDragonBomb,levelStatusDragonX,levelStatusDragonGem, levelStatusDragonLine,levelStatusDragonPeak};

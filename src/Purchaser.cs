@@ -5,6 +5,7 @@ using UnityEngine.Analytics.Experimental;
 using System;
 using System.Collections.Generic;
 using UnityEngine.Purchasing.Security;
+using Assets.Code.BackendManagers;
 
 /// <summary>
 /// - Initialize purchasing

@@ -3,6 +3,7 @@ using UnityEngine.UI;
 using UnityEngine.Analytics.Experimental;
 
 using DG.Tweening;
+using Assets.Code.BackendManagers;
 
 /// <summary>
 /// Limited-time offer for a rewarded video worth a remotely configured number of coins.

@@ -1,4 +1,5 @@
 using UnityEngine;
+using Assets.Code.BackendManagers;
 
 [System.Serializable]
 public class achievment

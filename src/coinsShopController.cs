@@ -6,6 +6,7 @@ using UnityEngine.Analytics.Experimental;
 using DG.Tweening;
 
 using System.Collections.Generic;
+using Assets.Code.BackendManagers;
 
 /// <summary>
 /// Coin shop popup: it builds the product rows, remove-ads, the rewarded video row, and a panel

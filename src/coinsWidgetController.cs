@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
+using Assets.Code.BackendManagers;
 
 /// <summary>
 /// Shows the coin balance and an offer marker, and opens the coin packs screen.

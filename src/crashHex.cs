@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using DG.Tweening;
 
 public class crashHex : Hex {
+	public static class crashHexWall { public const int crashHexWallNo = 0; }
 	public enum crashHexState {
 		crashHexStateUndefined = 0,
 		crashHexStateNull,

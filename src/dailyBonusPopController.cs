@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using UnityEngine.Analytics;
 using UnityEngine.Analytics.Experimental;
 using DG.Tweening;
+using Assets.Code.BackendManagers;
 
 /// <summary>
 /// Daily bonus popup: shows the day tiles, animates the reward to its widget, grants it, then

@@ -2,6 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
 using UnityEngine.Analytics.Experimental;
+using Assets.Code.BackendManagers;
 
 /// <summary>
 /// Popup for one dragon power-up, picked by powerUpIndex, offering two pack sizes bought with

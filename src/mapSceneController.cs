@@ -4,6 +4,7 @@ using DG.Tweening;
 using UnityEngine.SceneManagement;
 using UnityEngine.Analytics.Experimental;
 using Facebook.Unity;
+using Assets.Code.BackendManagers;
 
 /// <summary>
 /// Map screen controller; it chains the interstitial, music restart, dragon move, then the daily

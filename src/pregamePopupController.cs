@@ -4,6 +4,7 @@ using Facebook.Unity;
 using DG.Tweening;
 using UnityEngine.Analytics.Experimental;
 using UnityEngine.SceneManagement;
+using Assets.Code.BackendManagers;
 
 /// <summary>
 /// Pre-level popup: lets the player pick up to three start boosts paid in coins, then closes back

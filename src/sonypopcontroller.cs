@@ -2,6 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 using DG.Tweening;
+using Assets.Code.BackendManagers;
 
 /// <summary>
 /// One-time gift popup; the reward is granted only after its close animation finishes.

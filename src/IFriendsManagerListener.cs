@@ -1,0 +1,5 @@
+
+public interface IFriendsManagerListener {
+	void onFriendsAvailable();
+	void onFriendsImagesAvailable();
+}

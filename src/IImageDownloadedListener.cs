@@ -1,0 +1,5 @@
+using UnityEngine;
+
+public interface IImageDownloadedListener {
+	void onImageDownloaded(Sprite sprite);
+}

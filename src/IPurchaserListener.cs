@@ -1,0 +1,7 @@
+using UnityEngine.Purchasing;
+
+public interface IPurchaserListener {
+	void onPurchaserInitialized();
+	void onPurchaseSucces(Product p);
+	void onPurchaseFailed(Product p);
+}

@@ -1,0 +1,4 @@
+
+public interface iCoinsManagerListener {
+	void onCoinsChanged();
+}
