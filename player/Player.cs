@@ -23,11 +23,11 @@ namespace StandInPlayer {
 			}
 		}
 
-		// A fresh start: the engine, the game's singletons and saved data as found in GAME_DATA.
+		// A fresh start: the engine, the game's singletons (their private static instance) and saved data as found in GAME_DATA.
 		public static void Boot() {
 			Engine.Reset();
 			foreach (Type t in typeof(GameManager).Assembly.GetTypes()) {
-				foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public)) {
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.NonPublic)) {
 					if (f.FieldType == t && !f.IsInitOnly && !f.IsLiteral) f.SetValue(null, null);
 				}
 			}

@@ -349,17 +349,7 @@ namespace UnityStandIn {
 			List<GameObject> made = new List<GameObject>();
 			foreach (object o in map.Keys) if (o is GameObject) made.Add((GameObject)map[o]);
 			foreach (GameObject go in made) Register(go);
-			if (parent != null) {
-				ct.m_Parent = parent;
-				parent.m_Children.Add(ct);
-				if (worldPositionStays) {
-					ct.m_Parent = null;
-					Vector3 wp = ct.m_LocalPosition;
-					parent.m_Children.Remove(ct);
-					ct.SetParent(parent, true);
-					ct.position = wp;
-				}
-			}
+			if (parent != null) ct.SetParent(parent, worldPositionStays);
 			foreach (GameObject go in made) {
 				foreach (Component c in go.m_Components.ToArray()) ComponentAdded(c);
 			}
