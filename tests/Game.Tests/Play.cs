@@ -1,0 +1,43 @@
+using System.Collections.Generic;
+using System.Globalization;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityStandIn;
+
+namespace Game.Tests {
+	// Level play helpers: open a level the way the pre-game popup does, and drag over cells like a finger.
+	public static class Play {
+		public static GameController Level(int index) {
+			Session.Start();
+			Session.Do("wait 8");
+			GameManager.Instance.CurrentLevelIndex = index;
+			SceneManager.LoadScene("gameScene");
+			Session.Do("wait 1");
+			return StandInPlayer.Player.Find<GameController>(null);
+		}
+
+		public static crashHex Cell(GameController gc, string key) { return (crashHex)gc.map.Hexes[key]; }
+
+		// A drag through the cells' centres, one frame each.
+		public static void Drag(params crashHex[] cells) {
+			string cmd = "drag";
+			foreach (crashHex h in cells) {
+				Vector3 p = h.ShapeNode.transform.position;
+				cmd += " " + p.x.ToString(CultureInfo.InvariantCulture) + " " + p.y.ToString(CultureInfo.InvariantCulture);
+			}
+			Session.Do(cmd);
+		}
+
+		// Cells in a line, going from a key in a hex direction.
+		public static crashHex[] Line(GameController gc, string key, int direction, int n) {
+			List<crashHex> l = new List<crashHex>();
+			Hex h = Cell(gc, key);
+			for (int i = 0; i < n; i++) { l.Add(Cell(gc, h.Key())); h = h.neighbor(direction); }
+			return l.ToArray();
+		}
+
+		public static void Paint(crashHex.crashHexColor c, params crashHex[] cells) {
+			foreach (crashHex h in cells) h.Color = c;
+		}
+	}
+}
