@@ -14,6 +14,10 @@ namespace StandInPlayer {
 		public const string FirstScene = "splashScene";
 
 		static void Main(string[] args) {
+			if (args.Length > 0 && args[0] == "--tracker-example") {
+				TrackerExample.Run();
+				return;
+			}
 			Boot();
 			string line;
 			while ((line = Console.ReadLine()) != null) {
@@ -81,11 +85,17 @@ namespace StandInPlayer {
 			}
 		}
 
-		// What a button's OnClick does: calls a public method on the active component of that type.
+		// What a button's OnClick does: calls a public method on the active component of that type
+		// (TYPE[N]: the N-th of them on the screen, counting from 0).
 		static string Call(string target, string arg) {
-			int dot = target.LastIndexOf('.');
+			int dot = target.LastIndexOf('.'), n = 0;
 			string typeName = target.Substring(0, dot), method = target.Substring(dot + 1);
-			Component c = Find<Component>(null, typeName);
+			if (typeName.EndsWith("]")) {
+				int b = typeName.IndexOf('[');
+				n = int.Parse(typeName.Substring(b + 1, typeName.Length - b - 2));
+				typeName = typeName.Substring(0, b);
+			}
+			Component c = Find<Component>(null, typeName, n);
 			if (c == null) return "no active " + typeName + "\n";
 			MethodInfo m = null;
 			foreach (MethodInfo mi in c.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public)) {
@@ -98,12 +108,12 @@ namespace StandInPlayer {
 			return "";
 		}
 
-		// The first active component of a type (by class name, or T) on an object (by name, or any).
-		public static T Find<T>(string objectName, string typeName = null) where T : class {
+		// The n-th active component of a type (by class name, or T) on an object (by name, or any).
+		public static T Find<T>(string objectName, string typeName = null, int n = 0) where T : class {
 			foreach (GameObject go in ScreenDump.Live()) {
 				if (!go.activeInHierarchy || objectName != null && go.name != objectName) continue;
 				foreach (Component c in go.GetComponents<Component>()) {
-					if (c is T && (typeName == null || c.GetType().Name == typeName) && (!(c is Behaviour) || ((Behaviour)c).enabled)) return c as T;
+					if (c is T && (typeName == null || c.GetType().Name == typeName) && (!(c is Behaviour) || ((Behaviour)c).enabled) && n-- == 0) return c as T;
 				}
 			}
 			return null;

@@ -1,5 +1,9 @@
+using System;
 using UnityEngine;
 
+/// <summary>
+/// Star chests on the map: one per entry of the settings' ChestStarPoints, opened once.
+/// </summary>
 public class ChestsManager {
 	private static ChestsManager m_instance;
 
@@ -12,7 +16,17 @@ public class ChestsManager {
 		}
 	}
 
-	public int[] ChestStarPoints { get { return new int[0]; } }
-	public bool isOpened(int requiredStars) { return false; }
-	public int OpenChest(int requiredStars) { return 0; }
+	const string kChest = "chestOpened";
+
+	public int[] ChestStarPoints { get { return RemoteSettingsManager.Instance.GetInts("ChestStarPoints"); } }
+
+	public bool isOpened(int requiredStars) { return PlayerPrefs.GetInt(kChest + requiredStars, 0) == 1; }
+
+	/// <summary>
+	/// Marks the chest opened and returns its gift index 0..5 (the chest's position, modulo 6).
+	/// </summary>
+	public int OpenChest(int requiredStars) {
+		PlayerPrefs.SetInt(kChest + requiredStars, 1);
+		return Array.IndexOf(ChestStarPoints, requiredStars) % 6;
+	}
 }

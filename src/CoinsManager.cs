@@ -1,6 +1,11 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 namespace Assets.Code.BackendManagers {
+	/// <summary>
+	/// The coin balance, saved on every change. Pre-game boosts reserve coins (uncommited) without
+	/// spending them: CurrentBalance is what is left after the reservation.
+	/// </summary>
 	public class CoinsManager {
 		private static CoinsManager m_instance;
 
@@ -13,13 +18,48 @@ namespace Assets.Code.BackendManagers {
 			}
 		}
 
-		public int CurrentCoins { get { return 0; } }
-		public int CurrentBalance { get { return 0; } }
-		public void AddCoins(int n) {}
-		public void RemoveCoins(int n) {}
-		public void AddUncommited(int n) {}
-		public void ClearUncommited() {}
-		public void AddListener(iCoinsManagerListener l) {}
-		public void RemoveListener(iCoinsManagerListener l) {}
+		const string kCoins = "coins";
+		private int coins;
+		private int uncommited;
+		private List<iCoinsManagerListener> listeners = new List<iCoinsManagerListener>();
+
+		public CoinsManager() {
+			coins = PlayerPrefs.GetInt(kCoins, RemoteSettingsManager.Instance.GetInt("InitialCoins"));
+		}
+
+		public int CurrentCoins { get { return coins; } }
+		public int CurrentBalance { get { return coins - uncommited; } }
+
+		public void AddCoins(int n) {
+			coins += n;
+			PlayerPrefs.SetInt(kCoins, coins);
+			Notify();
+		}
+
+		public void RemoveCoins(int n) {
+			AddCoins(-n);
+		}
+
+		/// <summary>
+		/// Reserves n coins; a negative n releases them.
+		/// </summary>
+		public void AddUncommited(int n) {
+			uncommited += n;
+			Notify();
+		}
+
+		public void ClearUncommited() {
+			uncommited = 0;
+			Notify();
+		}
+
+		public void AddListener(iCoinsManagerListener l) { listeners.Add(l); }
+		public void RemoveListener(iCoinsManagerListener l) { listeners.Remove(l); }
+
+		void Notify() {
+			foreach (iCoinsManagerListener l in listeners.ToArray()) {
+				l.onCoinsChanged();
+			}
+		}
 	}
 }

@@ -62,5 +62,38 @@ namespace Game.Tests {
 			Assert.False(ice.Frozen);
 			Assert.NotEqual(crashHex.crashHexState.crashHexStateNull, ice.State);
 		}
+	
+		[Fact]
+		public void RunningOutOfMovesOpensTheLevelFailedPopupWithTheTilesLeft() {
+			GameController gc = Play.Level(1);
+			gc.levelInfo.movements = 1;
+			crashHex[] chain = Play.Line(gc, "0_-1", 5, 3);
+			Play.Paint(Color.crashHexColorBlue, chain);
+			Play.Drag(chain);
+			Session.Do("wait 3");
+			Assert.Equal(GameController.LevelStatus.levelStatusFailMovements, gc.Status);
+			levelFailedController failed = StandInPlayer.Player.Find<levelFailedController>(null);
+			int depthOne = 0;
+			foreach (crashHex h in gc.map.Hexes.Values) if (h.Enabled && h.Depth == 1) depthOne++;
+			Assert.Equal(depthOne.ToString(), failed.lbl_n[0].text);
+		}
+
+		[Fact]
+		public void ClearingEveryFloorTurnsMovesLeftIntoBonusesAndRecordsTheResult() {
+			GameController gc = Play.Level(1);
+			foreach (crashHex h in gc.map.Hexes.Values) h.Depth = 0;
+			crashHex[] chain = Play.Line(gc, "0_-1", 5, 3);
+			foreach (crashHex h in chain) h.Depth = 1;
+			Play.Paint(Color.crashHexColorBlue, chain);
+			Play.Drag(chain);
+			Session.Do("wait 12");
+			int expected = 1600 + (gc.levelInfo.movements - 1) * 300;
+			levelCompleteController complete = StandInPlayer.Player.Find<levelCompleteController>(null);
+			Assert.Equal(expected.ToString(), complete.lbl_score.text);
+			Assert.Equal(expected, ScoreManager.Instance.ScoreForLevel(1));
+			Assert.Equal(1, ScoreManager.Instance.StarsForLevel(1));
+			Assert.True(ScoreManager.Instance.isLevelUnlocked(2));
+			Assert.True(Engine.Errors.Count == 0, string.Join("\n", Engine.Errors));
+		}
 	}
 }
