@@ -18,6 +18,11 @@ namespace Game.Tests {
 
 		public static crashHex Cell(GameController gc, string key) { return (crashHex)gc.map.Hexes[key]; }
 
+		public static void Tap(crashHex h) {
+			Vector3 p = h.ShapeNode.transform.position;
+			Session.Do("tap " + p.x.ToString(CultureInfo.InvariantCulture) + " " + p.y.ToString(CultureInfo.InvariantCulture));
+		}
+
 		// A drag through the cells' centres, one frame each.
 		public static void Drag(params crashHex[] cells) {
 			string cmd = "drag";
