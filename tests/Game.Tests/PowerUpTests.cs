@@ -40,6 +40,18 @@ namespace Game.Tests {
 		}
 
 		[Fact]
+		public void WithoutTntTheButtonOpensHelpAndAnArmedButtonTappedAgainDisarms() {
+			GameController gc = Play.Level(1);
+			Session.Do("call GameController.onBroom", "wait 1");
+			Assert.Equal("TNT", Player.Find<simpleAnimatedPopupController>(null).lbl_title.text);
+			DragonPowersManager.Instance.AddPower(3, 1);
+			Session.Do("call simpleAnimatedPopupController.onClose", "wait 1.2", "call GameController.onDragonLine");
+			Assert.Equal(GameController.LevelStatus.levelStatusDragonLine, gc.Status);
+			Session.Do("call GameController.onDragonLine");
+			Assert.Equal(GameController.LevelStatus.levelStatusActive, gc.Status);
+		}
+
+		[Fact]
 		public void ColorizerPaintsTheTappedPiece() {
 			GameController gc = Play.Level(1);
 			gc.levelMetrics.PowerupsCollected[1] = 1;
