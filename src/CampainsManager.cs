@@ -1,5 +1,11 @@
+using System;
 using UnityEngine;
+using Assets.Code.BackendManagers;
 
+/// <summary>
+/// The main menu's special campaign (the double-coins rewarded video offer): at most once a day, when a
+/// video can be shown.
+/// </summary>
 public class CampainsManager {
 	public interface ICampainsManagerListener {
 		void CampaignisReadyToShow();
@@ -15,6 +21,23 @@ public class CampainsManager {
 		}
 	}
 
+	const int HoursBetween = 24;
+
+	/// <summary>
+	/// Kept for the menu; with a daily rule checked when the menu's popups end, a campaign does not turn
+	/// due while the menu waits, so it is not told anything.
+	/// </summary>
 	public ICampainsManagerListener Listener { get; set; }
-	public bool shouldShowCampaign() { return false; }
+
+	/// <summary>
+	/// True when a campaign is due and a video is available; a true answer counts as shown.
+	/// </summary>
+	public bool shouldShowCampaign() {
+		DateTime last = new DateTime(long.Parse(PlayerPrefs.GetString("campaignShown", "0")));
+		if (DateTime.Now - last < TimeSpan.FromHours(HoursBetween) || !RewardedVideoManager.Instance.IsAvailable()) {
+			return false;
+		}
+		PlayerPrefs.SetString("campaignShown", DateTime.Now.Ticks.ToString());
+		return true;
+	}
 }

@@ -16,6 +16,13 @@ namespace Game.Tests {
 			return StandInPlayer.Player.Find<GameController>(null);
 		}
 
+		// A new player on the map screen.
+		public static mapSceneController Map() {
+			Session.Start();
+			Session.Do("wait 8", "call mainMenuController.onPlay", "wait 2");
+			return StandInPlayer.Player.Find<mapSceneController>(null);
+		}
+
 		public static crashHex Cell(GameController gc, string key) { return (crashHex)gc.map.Hexes[key]; }
 
 		public static void Tap(crashHex h) {
