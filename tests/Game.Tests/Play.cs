@@ -48,6 +48,21 @@ namespace Game.Tests {
 			return l.ToArray();
 		}
 
+		// The move that ends the level: the last move of its allowance, or the one that clears the last floor.
+		public static void LastMove(GameController gc, bool win) {
+			crashHex[] chain = Line(gc, "0_-1", 5, 3);
+			if (win) {
+				foreach (crashHex h in gc.map.Hexes.Values) h.Depth = 0;
+				foreach (crashHex h in chain) { h.Depth = 1; h.Frozen = false; }
+			} else {
+				gc.levelInfo.movements = gc.levelMetrics.CurrentMovements + 1;
+			}
+			Paint(crashHex.crashHexColor.crashHexColorBlue, chain);
+			Drag(chain);
+			for (int i = 0; i < 200 && StandInPlayer.Player.Find<NavigationItem>(null) == null; i++) Session.Do("wait 0.1");
+			Session.Do("wait 0.1");
+		}
+
 		public static void Paint(crashHex.crashHexColor c, params crashHex[] cells) {
 			foreach (crashHex h in cells) h.Color = c;
 		}
