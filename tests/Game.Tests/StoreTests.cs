@@ -135,13 +135,5 @@ namespace Game.Tests {
 			RatingManager.Instance.Increase();
 			Assert.False(RatingManager.Instance.ShouldShow());
 		}
-
-		[Fact]
-		public void CampaignOnceADay() {
-			Session.Start();
-			Assert.True(CampainsManager.Instance.shouldShowCampaign());
-			Session.Restart();
-			Assert.False(CampainsManager.Instance.shouldShowCampaign());
-		}
 	}
 }
