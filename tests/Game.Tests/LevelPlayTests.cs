@@ -95,5 +95,24 @@ namespace Game.Tests {
 			Assert.True(ScoreManager.Instance.isLevelUnlocked(2));
 			Assert.True(Engine.Errors.Count == 0, string.Join("\n", Engine.Errors));
 		}
+	
+		[Fact]
+		public void ABoardWithNoMovesIsReshuffledAfterTheNoMovesAnimation() {
+			GameController gc = Play.Level(1);
+			Play.LastMove(gc, false);
+			// Neighbours never share (q - r) mod 3, so this colouring leaves no move.
+			foreach (crashHex h in gc.map.Hexes.Values) h.Color = (Color)(1 + ((h.q - h.r) % 3 + 3) % 3);
+			Session.Do("call levelFailedController.onBuyWithCoins", "wait 1.5");
+			Assert.NotNull(StandInPlayer.Player.Find<noMovesAnimationController>(null));
+			Session.Do("wait 3");
+			Assert.Null(StandInPlayer.Player.Find<noMovesAnimationController>(null));
+			bool move = false;
+			foreach (crashHex h in gc.map.Hexes.Values) {
+				int same = 0;
+				foreach (crashHex n in gc.map.neighboursWallsFiltered(h)) if (n.Color == h.Color) same++;
+				move |= same >= 2;
+			}
+			Assert.True(move);
+		}
 	}
 }
