@@ -8,9 +8,8 @@ namespace UnityEngine {
 	public class RuntimeAnimatorController : Object {}
 
 	public struct AnimatorStateInfo {
-		internal string m_Tag, m_Name;
+		internal string m_Tag;
 		public bool IsTag(string tag) { return m_Tag == tag; }
-		public bool IsName(string name) { return m_Name == name; }
 	}
 
 	public abstract class StateMachineBehaviour : ScriptableObject {
@@ -38,16 +37,10 @@ namespace UnityEngine {
 		}
 
 		public void SetTrigger(string name) { Params[name] = 1f; }
-		public void ResetTrigger(string name) { Params[name] = 0f; }
 		public void SetInteger(string name, int value) { Params[name] = value; }
 		public int GetInteger(string name) { float v; return Params.TryGetValue(name, out v) ? (int)v : 0; }
 		public void SetFloat(string name, float value) { Params[name] = value; }
-		public float GetFloat(string name) { float v; return Params.TryGetValue(name, out v) ? v : 0f; }
 		public void SetBool(string name, bool value) { Params[name] = value ? 1f : 0f; }
-		public bool GetBool(string name) { return GetFloat(name) != 0f; }
-
-		// The current state's name (for the screen dump).
-		internal string StateName { get { return m_State != null ? m_State.name : null; } }
 
 		internal void Tick(float dt) {
 			AnimatorController c = Controller;
@@ -100,7 +93,7 @@ namespace UnityEngine {
 		void Callback(int kind) {
 			AnimatorController.State s = m_State;
 			AnimatorStateInfo info = new AnimatorStateInfo();
-			info.m_Tag = s.tag; info.m_Name = s.name;
+			info.m_Tag = s.tag;
 			foreach (StateMachineBehaviour b in Behaviours(Controller, Controller.behaviours).ToArray()) Run(b, kind, info);
 			foreach (StateMachineBehaviour b in Behaviours(s, s.behaviours).ToArray()) Run(b, kind, info);
 		}

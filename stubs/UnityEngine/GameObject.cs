@@ -13,9 +13,6 @@ namespace UnityEngine {
 
 		public GameObject() : this("New Game Object") {}
 		public GameObject(string name) : this(name, true) {}
-		public GameObject(string name, params Type[] components) : this(name, true) {
-			foreach (Type t in components) AddComponent(t);
-		}
 		internal GameObject(string name, bool register) {
 			this.name = name;
 			m_Transform = new Transform();
@@ -71,10 +68,6 @@ namespace UnityEngine {
 			old.m_Destroyed = true;
 		}
 
-		public Component GetComponent(Type t) {
-			foreach (Component c in m_Components) if (t.IsInstanceOfType(c)) return c;
-			return null;
-		}
 		public T GetComponent<T>() {
 			foreach (Component c in m_Components) if (c is T) return (T)(object)c;
 			return default(T);

@@ -53,7 +53,6 @@ namespace UnityEngine {
 		public void Translate(Vector3 translation) { position += Rot(translation, WorldAngle); }
 
 		public Transform parent { get { return m_Parent; } set { SetParent(value, true); } }
-		public void SetParent(Transform p) { SetParent(p, true); }
 		public void SetParent(Transform p, bool worldPositionStays) {
 			Vector3 wp = position, ws = lossyScale;
 			float wa = WorldAngle;
