@@ -106,6 +106,9 @@ namespace StandInPlayer {
 			settingsPrefab = PopupRoot("settingsPopup", out settings);
 			Ropes(settingsPrefab, 1200);
 			VolumeSliders(settings, out settings.sld_music, out settings.sld_effects);
+			settings.panel_lng = Ui("panel_lng", settingsPrefab, 600, 150, 0, -200);
+			settings.btn_lng = Btn("btn_lng", settings.panel_lng, null, -150).gameObject;
+			settings.btn_en = Btn("btn_en", settings.panel_lng, null, 150).gameObject;
 
 			socialController social;
 			socialPrefab = PopupRoot("socialPopup", out social);

@@ -68,7 +68,7 @@ namespace Game.Tests {
 			Assert.True(Engine.Errors.Count == 0, string.Join("\n", Engine.Errors));
 		}
 
-		[Fact(Skip = "player/Popups.cs: the settings flags btn_lng, btn_en have no Image")]
+		[Fact]
 		public void SettingsSwitchBetweenEnglishAndTheDeviceLanguage() {
 			Menu();
 			Session.Do("call mainMenuController.onSettings", "wait 1", "call settingsController.onEnglish");
