@@ -27,6 +27,7 @@ public class ChestsManager {
 	/// </summary>
 	public int OpenChest(int requiredStars) {
 		PlayerPrefs.SetInt(kChest + requiredStars, 1);
+		FacebookAnalyticsManager.LogChestOpenedEvent(requiredStars);
 		return Array.IndexOf(ChestStarPoints, requiredStars) % 6;
 	}
 }

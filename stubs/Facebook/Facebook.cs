@@ -11,12 +11,10 @@ namespace Facebook.Unity {
 	public interface IResult {
 		string RawResult { get; }
 		string Error { get; }
-		bool Cancelled { get; }
 		IDictionary<string, object> ResultDictionary { get; }
 	}
 
 	public interface ILoginResult : IResult {
-		AccessToken AccessToken { get; }
 	}
 
 	public interface IGraphResult : IResult {
@@ -31,14 +29,11 @@ namespace Facebook.Unity {
 	class FbResult : ILoginResult, IGraphResult, IAppRequestResult, IShareResult {
 		public string RawResult { get; private set; }
 		public string Error { get; private set; }
-		public bool Cancelled { get { return false; } }
 		public IDictionary<string, object> ResultDictionary { get; private set; }
-		public AccessToken AccessToken { get; private set; }
 
 		// Without a login a call that needs one answers the error "not logged in".
 		public FbResult(Dictionary<string, object> dict, bool needsLogin) {
-			AccessToken = AccessToken.CurrentAccessToken;
-			if (needsLogin && AccessToken == null) {
+			if (needsLogin && AccessToken.CurrentAccessToken == null) {
 				Error = "not logged in";
 				dict = new Dictionary<string, object> { { "error", Error } };
 			}

@@ -50,7 +50,7 @@ public class IronSource {
 
 	public void showRewardedVideo(string placementName) {
 		Debug.Log("[ironSource] rewarded video " + placementName);
-		IronSourceEvents.raiseRewardedVideoAdRewarded(new IronSourcePlacement(placementName, "coins", 1));
+		IronSourceEvents.raiseRewardedVideoAdRewarded(new IronSourcePlacement(placementName));
 		IronSourceEvents.raiseRewardedVideoAdClosed();
 	}
 }
@@ -62,25 +62,13 @@ public static class IronSourceAdUnits {
 
 public class IronSourcePlacement {
 	string placementName;
-	string rewardName;
-	int rewardAmount;
 
-	public IronSourcePlacement(string placementName, string rewardName, int rewardAmount) {
+	public IronSourcePlacement(string placementName) {
 		this.placementName = placementName;
-		this.rewardName = rewardName;
-		this.rewardAmount = rewardAmount;
 	}
 
 	public string getPlacementName() {
 		return placementName;
-	}
-
-	public string getRewardName() {
-		return rewardName;
-	}
-
-	public int getRewardAmount() {
-		return rewardAmount;
 	}
 }
 
