@@ -105,6 +105,7 @@ namespace StandInPlayer {
 		static coinsWidgetController CoinsWidget(GameObject parent, float x = 300, float y = 850) {
 			coinsWidgetController c = UiWith<coinsWidgetController>("coinsWidget", parent, 300, 100, x, y);
 			c.CoinPacksPrefab = coinsShopPrefab;
+			Engine.LeaveEmpty(c, "navigationCanvas");
 			return c;
 		}
 

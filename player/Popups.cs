@@ -42,6 +42,7 @@ namespace StandInPlayer {
 
 			dragonPowerupsPopupController powerups;
 			dragonPowerupsPrefab = PopupRoot("dragonPowerupsPopup", out powerups);
+			Engine.LeaveEmpty(powerups, "powerUpsBtton");
 			DragonFrame(dragonPowerupsPrefab);
 			CoinsWidget(dragonPowerupsPrefab);
 

@@ -33,6 +33,7 @@ namespace UnityStandIn {
 		static string pendingScene;
 		static int assetDepth;
 		static List<Component> assetComponents, deferred;
+		static readonly List<KeyValuePair<Component, string>> leftEmpty = new List<KeyValuePair<Component, string>>();
 
 		class Invocation { public MonoBehaviour owner; public string method; public double at; public float repeat; }
 
@@ -41,6 +42,9 @@ namespace UnityStandIn {
 		public static void RegisterScene(string name, Action builder) { scenes[name] = builder; }
 		public static void RegisterPrefab(string path, GameObject prefab) { prefabs[path] = prefab; }
 		public static void AddUpdater(Action updater) { if (!updaters.Contains(updater)) updaters.Add(updater); }
+
+		// A reference the scene leaves empty on purpose (the script treats it as optional): no placeholder.
+		public static void LeaveEmpty(Component c, string field) { leftEmpty.Add(new KeyValuePair<Component, string>(c, field)); }
 
 		// Objects made inside this scope are assets (prefabs): not in a scene, no lifecycle until instantiated.
 		public static IDisposable Assets() { return new AssetScope(); }
@@ -76,7 +80,7 @@ namespace UnityStandIn {
 		public static void Reset() {
 			foreach (GameObject go in objects) go.m_Destroyed = true;
 			objects.Clear(); routines.Clear(); invokes.Clear(); destroyQueue.Clear();
-			prefabs.Clear(); scenes.Clear(); Log.Clear(); Errors.Clear();
+			prefabs.Clear(); scenes.Clear(); Log.Clear(); Errors.Clear(); leftEmpty.Clear();
 			pendingScene = null; CurrentScene = null; deferred = null; assetDepth = 0; assetComponents = null;
 			time = levelLoadTime = 0; FrameCount = 0;
 			Input.held = Input.wasHeld = false; Input.keys.Clear();
@@ -455,6 +459,7 @@ namespace UnityStandIn {
 				for (Type t = c.GetType(); t.Assembly != engineAssembly; t = t.BaseType) {
 					foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
 						if (f.IsNotSerialized || f.IsInitOnly || !f.IsPublic && !f.IsDefined(typeof(SerializeField), false)) continue;
+						if (leftEmpty.Contains(new KeyValuePair<Component, string>(c, f.Name))) continue;
 						Type ft = f.FieldType;
 						object v = f.GetValue(c);
 						if (ft == typeof(string)) {
