@@ -279,9 +279,9 @@ public class GameController : MonoBehaviour, IRestInterfaceListener {
 
 	void LoadLevel(){
         
+        // The level file is read again, so that bought moves of an earlier attempt do not stay.
+        GameManager.Instance.CurrentLevelIndex = GameManager.Instance.CurrentLevelIndex;
         levelInfo = GameManager.Instance.CurrentLevelInfo;
-        // Bought extra moves are added straight onto the shared CurrentLevelInfo. Reloading the
-        // same object, as the debug replay does, adds them again.
         levelInfo.movements += GameManager.Instance.levelExtraMoves;
 
         levelMetrics = new LevelMetrics ();
@@ -2011,7 +2011,6 @@ public class GameController : MonoBehaviour, IRestInterfaceListener {
 						crashHex jh = (crashHex)map.Hexes [hname];
 						selectedHexes.Add (jh);
 						MakeRemoval ();
-						levelStatus = LevelStatus.levelStatusActive;
 					}
 					break;
 				case "colorizer":
@@ -2031,10 +2030,10 @@ public class GameController : MonoBehaviour, IRestInterfaceListener {
 						string hname = string.Empty ;
 						j.GetField (ref hname,"hex");
 						crashHex jh = (crashHex)map.Hexes [hname];
+						currentHex = jh;
 						selectedHexes.Add (jh);
 						jh.removeReason = crashHex.removeHexReason.removeReasonPowerUp;
 						MakeRemoval ();
-						levelStatus = LevelStatus.levelStatusActive;
 					}
 					break;
 				case "dp1":
@@ -2044,10 +2043,10 @@ public class GameController : MonoBehaviour, IRestInterfaceListener {
 						string hname = string.Empty ;
 						j.GetField (ref hname,"hex");
 						crashHex jh = (crashHex)map.Hexes [hname];
+						currentHex = jh;
 						selectedHexes.Add (jh);
 						jh.removeReason = crashHex.removeHexReason.removeReasonPowerUp;
 						MakeRemoval ();
-						levelStatus = LevelStatus.levelStatusActive;
 					}
 					break;
 				case "dp2":
@@ -2060,7 +2059,6 @@ public class GameController : MonoBehaviour, IRestInterfaceListener {
 						selectedHexes.Add (jh);
 						jh.removeReason = crashHex.removeHexReason.removeReasonDragonDiamond;
 						MakeRemoval ();
-						levelStatus = LevelStatus.levelStatusActive;
 					}
 					break;
 				case "dp3":
@@ -2070,10 +2068,10 @@ public class GameController : MonoBehaviour, IRestInterfaceListener {
 						string hname = string.Empty ;
 						j.GetField (ref hname,"hex");
 						crashHex jh = (crashHex)map.Hexes [hname];
+						currentHex = jh;
 						selectedHexes.Add (jh);
 						jh.removeReason = crashHex.removeHexReason.removeReasonPowerUp;
 						MakeRemoval ();
-						levelStatus = LevelStatus.levelStatusActive;
 					}
 					break;
 				case "dp4":
@@ -2089,7 +2087,6 @@ public class GameController : MonoBehaviour, IRestInterfaceListener {
 						}
 
 						MakeRemoval ();
-						levelStatus = LevelStatus.levelStatusActive;
 					}
 					break;
 

@@ -77,12 +77,16 @@ namespace Game.Tests {
 		}
 
 		[Fact]
-		public void ReplayCostsALifeAndIsRefusedAtTheLast() {
+		public void ReplayCostsALifeStartsWithTheLevelsMovesAndIsRefusedAtTheLast() {
 			GameController gc = Play.Level(1);
+			Play.LastMove(gc, false);
+			Session.Do("call levelFailedController.onBuyWithAds", "wait 2");
 			Play.LastMove(gc, false);
 			Session.Do("call levelFailedController.onReplay", "wait 2");
 			Assert.Equal(4, livesManager.Instance.CurrentLives);
 			Assert.True(Player.Find<pregamePopupController>(null).fromReplay);
+			Session.Do("call pregamePopupController.onPlay", "wait 2");
+			Assert.Equal("20", Player.Find<GameController>(null).lbl_movements.text);
 			for (int i = 0; i < 3; i++) livesManager.Instance.DecreaseLives();
 			gc = Play.Level(1);
 			for (int i = 0; i < 4; i++) livesManager.Instance.DecreaseLives();

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using Assets.Code.BackendManagers;
 using StandInPlayer;
@@ -134,18 +135,34 @@ namespace Game.Tests {
 		}
 
 		[Fact]
-		public void AskHistoryReplaysTheRecordedMovesOnTheSameBoard() {
+		public void AskHistoryReplaysTheRecordedChainTntAndDragonPowerOnTheSameBoard() {
 			GameController gc = Play.Level(1);
+			gc.levelMetrics.PowerupsCollected[0] = 1;
+			DragonPowersManager.Instance.AddPower(1, 1);
 			string start = gc.map.GetState().ToString();
+			List<string> boards = new List<string>();
 			Play.Drag(Chain(gc));
 			Session.Do("wait 3");
-			string after = gc.map.GetState().ToString();
-			Assert.NotEqual(start, after);
+			boards.Add(gc.map.GetState().ToString());
+			Session.Do("call GameController.onBroom");
+			Play.Tap(Play.Cell(gc, "-3_1"));
+			Session.Do("wait 3");
+			boards.Add(gc.map.GetState().ToString());
+			// The tnt fired on the finger's down and the board animated until after its up, so the next tap
+			// only ends that press.
+			Play.Tap(Play.Cell(gc, "1_-1"));
+			Session.Do("call GameController.onDragonX");
+			Play.Tap(Play.Cell(gc, "1_-1"));
+			Session.Do("wait 3");
+			boards.Add(gc.map.GetState().ToString());
 			Session.Do("call GameController.onSendHistory", "wait 0.5");
 			Session.Do("type tf_history " + LastId(), "call GameController.onAskHistory", "wait 0.5");
 			Assert.Equal(start, gc.map.GetState().ToString());
-			Session.Do("type tf_history", "call GameController.onAskHistory", "wait 3");
-			Assert.Equal(after, gc.map.GetState().ToString());
+			foreach (string board in boards) {
+				Session.Do("type tf_history", "call GameController.onAskHistory", "wait 3");
+				Assert.Equal(board, gc.map.GetState().ToString());
+			}
+			Assert.True(Engine.Errors.Count == 0, string.Join("\n", Engine.Errors));
 		}
 
 		[Fact]
