@@ -23,11 +23,20 @@ public class CampainsManager {
 
 	const int HoursBetween = 24;
 
+	private CampainsManager() {
+		IronSourceEvents.onRewardedVideoAvailabilityChangedEvent += onVideoAvailabilityChanged;
+	}
+
 	/// <summary>
-	/// Kept for the menu; with a daily rule checked when the menu's popups end, a campaign does not turn
-	/// due while the menu waits, so it is not told anything.
+	/// The menu: told when a campaign turns due while it is open.
 	/// </summary>
 	public ICampainsManagerListener Listener { get; set; }
+
+	void onVideoAvailabilityChanged(bool available) {
+		if (available && Listener != null && shouldShowCampaign()) {
+			Listener.CampaignisReadyToShow();
+		}
+	}
 
 	/// <summary>
 	/// True when a campaign is due and a video is available; a true answer counts as shown.

@@ -33,6 +33,7 @@ public class ProductsManager {
 	public void LoadProducts() {
 		int[] coins = RemoteSettingsManager.Instance.nCoinsOfPurchases;
 		string offer = OffersManager.Instance.ActiveOffer;
+		List<CoinProduct> old = products;
 		products = new List<CoinProduct>();
 		for (int i = 1; i <= 6; i++) {
 			Product plain = Purchaser.Instance().ProductWithId(BundleIds[i - 1]);
@@ -42,6 +43,11 @@ public class ProductsManager {
 				products.Add(new CoinProduct(Purchaser.Instance().ProductWithId(offer), n, plain));
 			} else {
 				products.Add(new CoinProduct(plain, coins[i - 1], null));
+			}
+			// The shop's POPULAR and BEST DEAL marks stay on the bundles handed on.
+			if (old.Count >= i) {
+				products[i - 1].IsPopular = old[i - 1].IsPopular;
+				products[i - 1].IsBestDeal = old[i - 1].IsBestDeal;
 			}
 		}
 	}

@@ -51,7 +51,7 @@ public class livesManager {
 			regenStart = DateTime.Now;
 			SaveTime(kRegenStart, regenStart);
 		}
-		SetLives(lives - 1);
+		SetLives(Math.Max(0, lives - 1));
 	}
 
 	public void AddLives(int n) {

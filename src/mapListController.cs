@@ -189,7 +189,7 @@ public class mapListController : MonoBehaviour , ParticleSystemFinishedInformer.
 
 	void DoMoveDragon()
 	{
-		dragon.GetComponent<RectTransform> ().DOAnchorPos (buttonPositions [last+1],2.0f, false);
+		dragon.GetComponent<RectTransform> ().DOAnchorPos (buttonPositions [last < buttonPositions.Count - 1 ? last+1 : last],2.0f, false);
 	}
 
 	private void ShowFriendsImages()

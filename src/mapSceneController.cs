@@ -84,6 +84,7 @@ public class mapSceneController : MonoBehaviour, dailyBonusPopController.IDaylyb
         MusicManager.Instance.Restart();
 
         mapList.GetComponent<mapListController>().MoveDragon(this);
+        GameManager.Instance.mapFromGame = false;
     }
 
     /// <summary>

@@ -1,13 +1,16 @@
-// Stand-in for the ironSource ads SDK: a rewarded video is always available and interstitials load at once; ads play instantly.
+// Stand-in for the ironSource ads SDK: a rewarded video is available (unless a test says otherwise) and plays at once;
+// interstitials load at once and close on the next frame.
 using System;
 using UnityEngine;
 
 public class IronSource {
 	static IronSource agent = new IronSource();
 	bool interstitialReady;
+	int interstitialClosesAt;
+	bool videoAvailable = true;
 
 	static IronSource() {
-		UnityStandIn.Engine.OnReset += delegate { agent.interstitialReady = false; };
+		UnityStandIn.Engine.OnReset += delegate { agent.interstitialReady = false; agent.interstitialClosesAt = 0; agent.videoAvailable = true; };
 	}
 
 	public static IronSource Agent {
@@ -41,11 +44,29 @@ public class IronSource {
 		}
 		Debug.Log("[ironSource] interstitial");
 		interstitialReady = false;
-		IronSourceEvents.raiseInterstitialAdClosed();
+		// The ad closes on a later frame, as an ads SDK's does.
+		interstitialClosesAt = UnityStandIn.Engine.FrameCount + 1;
+		UnityStandIn.Engine.AddUpdater(CloseInterstitial);
+	}
+
+	void CloseInterstitial() {
+		if (interstitialClosesAt > 0 && UnityStandIn.Engine.FrameCount >= interstitialClosesAt) {
+			interstitialClosesAt = 0;
+			IronSourceEvents.raiseInterstitialAdClosed();
+		}
 	}
 
 	public bool isRewardedVideoAvailable() {
-		return true;
+		return videoAvailable;
+	}
+
+	// Whether the ad network has a video to show: yes, unless a test says otherwise. A change is reported
+	// as the SDK reports it.
+	public void SetRewardedVideoAvailable(bool available) {
+		if (available != videoAvailable) {
+			videoAvailable = available;
+			IronSourceEvents.raiseRewardedVideoAvailabilityChanged(available);
+		}
 	}
 
 	public void showRewardedVideo(string placementName) {
@@ -73,6 +94,7 @@ public class IronSourcePlacement {
 }
 
 public static class IronSourceEvents {
+	public static event Action<bool> onRewardedVideoAvailabilityChangedEvent;
 	public static event Action<IronSourcePlacement> onRewardedVideoAdRewardedEvent;
 	public static event Action onRewardedVideoAdClosedEvent;
 	public static event Action onInterstitialAdReadyEvent;
@@ -80,11 +102,16 @@ public static class IronSourceEvents {
 
 	static IronSourceEvents() {
 		UnityStandIn.Engine.OnReset += delegate {
+			onRewardedVideoAvailabilityChangedEvent = null;
 			onRewardedVideoAdRewardedEvent = null;
 			onRewardedVideoAdClosedEvent = null;
 			onInterstitialAdReadyEvent = null;
 			onInterstitialAdClosedEvent = null;
 		};
+	}
+
+	internal static void raiseRewardedVideoAvailabilityChanged(bool available) {
+		if (onRewardedVideoAvailabilityChangedEvent != null) onRewardedVideoAvailabilityChangedEvent(available);
 	}
 
 	internal static void raiseRewardedVideoAdRewarded(IronSourcePlacement placement) {

@@ -34,7 +34,7 @@ namespace Game.Tests {
 		}
 
 		[Fact]
-		public void LivesRegenerateFromSavedTimeAcrossRestart() {
+		public void LivesStopAtNoneAndRegenerateFromSavedTimeAcrossRestart() {
 			Session.Start();
 			livesManager.Instance.DecreaseLives();
 			livesManager.Instance.DecreaseLives();
@@ -50,6 +50,8 @@ namespace Game.Tests {
 			Assert.Equal("", livesManager.Instance.timeTillNextLive());
 			livesManager.Instance.DecreaseLives();
 			Assert.StartsWith("29:", livesManager.Instance.timeTillNextLive());
+			for (int i = 0; i < 5; i++) livesManager.Instance.DecreaseLives();
+			Assert.Equal(0, livesManager.Instance.CurrentLives);
 		}
 
 		[Fact]

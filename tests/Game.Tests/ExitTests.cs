@@ -125,6 +125,17 @@ namespace Game.Tests {
 		}
 
 		[Fact]
+		public void AfterTheLastLevelTheMascotStaysOnIt() {
+			GameController gc = Play.Level(11);
+			Play.LastMove(gc, true);
+			Session.Do("wait 3", "call levelCompleteController.onNext", "wait 5");
+			Vector2 mascot = Player.Find<mapListController>(null).dragon.GetComponent<RectTransform>().anchoredPosition;
+			Session.Do("call mapSceneController.onBack", "wait 1", "call mainMenuController.onPlay", "wait 0.2");
+			Assert.Equal(mascot, Player.Find<mapListController>(null).dragon.GetComponent<RectTransform>().anchoredPosition);
+			Assert.True(Engine.Errors.Count == 0, string.Join("\n", Engine.Errors));
+		}
+
+		[Fact]
 		public void ShareAndTweetOfACompletedLevelReachTheStandIns() {
 			GameController gc = Play.Level(1);
 			Play.LastMove(gc, true);

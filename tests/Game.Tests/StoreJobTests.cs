@@ -1,6 +1,7 @@
 using System;
 using Assets.Code.BackendManagers;
 using StandInPlayer;
+using UnityEngine;
 using UnityEngine.Purchasing;
 using UnityStandIn;
 using Xunit;
@@ -23,13 +24,15 @@ namespace Game.Tests {
 
 		static bundleItemController Row(int i) { return Player.Find<bundleItemController>(null, null, i); }
 
+		static Vector2 Mascot() { return Player.Find<mapListController>(null).dragon.GetComponent<RectTransform>().anchoredPosition; }
+
 		static void ToMap() {
 			Session.Restart();
 			Do("wait 8", "call mainMenuController.onPlay", "wait 2");
 		}
 
 		[Fact]
-		public void CoinsWidgetOpensTheShopWithPricesMarksAndRemoveAds() {
+		public void CoinsWidgetOpensTheShopWithPricesMarksKeptWhenAnOfferEndsAndRemoveAds() {
 			coinsShopController shop = Shop();
 			Assert.Equal("$0.99", Row(0).lbl_price.text);
 			Assert.Equal("$99.99", Row(5).lbl_price.text);
@@ -37,6 +40,9 @@ namespace Game.Tests {
 			Assert.Equal("POPULAR", Row(2).lbl_extra.text);
 			Assert.Equal("BEST DEAL", Row(5).lbl_extra.text);
 			Assert.False(Row(0).xtra.gameObject.activeSelf);
+			OffersManager.Instance.EndOffer();
+			Assert.True(Row(2).xtra.gameObject.activeSelf);
+			Assert.True(Row(5).xtra.gameObject.activeSelf);
 			Assert.True(shop.noAdsObject.activeSelf);
 			Assert.Equal("$2.99", shop.noadPrice.text);
 			Assert.Equal("10 FREE COINS", shop.lbl_playvideo.text);
@@ -112,7 +118,21 @@ namespace Game.Tests {
 		}
 
 		[Fact]
-		public void BackToTheMapAfterThreeLevelsAndTwoMinutesAnInterstitialShowsThenTheMapGoesOn() {
+		public void ACampaignThatTurnsDueWhileTheMenuIsOpenShowsOnce() {
+			Session.Start();
+			IronSource.Agent.SetRewardedVideoAvailable(false);
+			Do("wait 8");
+			Assert.Null(Player.Find<SpecialAdOfferPopupController>(null));
+			IronSource.Agent.SetRewardedVideoAvailable(true);
+			Do("wait 1");
+			Assert.NotNull(Player.Find<SpecialAdOfferPopupController>(null));
+			Session.Restart();
+			Do("wait 9");
+			Assert.Null(Player.Find<SpecialAdOfferPopupController>(null));
+		}
+
+		[Fact]
+		public void BackToTheMapAfterThreeLevelsAndTwoMinutesAnInterstitialShowsThenTheMascotWalksOnlyThisOnce() {
 			GameController gc = Play.Level(1);
 			InterstitialsManager.Instance.LevelsFromLastInterstitial = 2;
 			Do("wait 120");
@@ -124,8 +144,14 @@ namespace Game.Tests {
 			Do("wait 12", "call levelCompleteController.onNext", "wait 0.1");
 			Assert.Contains("[ironSource] interstitial", Engine.Log);
 			Assert.Equal(0, InterstitialsManager.Instance.LevelsFromLastInterstitial);
+			Vector2 won = Mascot();
 			Do("wait 4");
 			Assert.NotNull(Player.Find<dailyBonusPopController>(null));
+			Vector2 walked = Mascot();
+			Assert.NotEqual(won, walked);
+			// Entered from the menu, the map puts the mascot at the next level with no walk.
+			Do("call dailyBonusPopController.onCollect", "wait 4", "call mapSceneController.onBack", "wait 1", "call mainMenuController.onPlay", "wait 0.2");
+			Assert.Equal(walked, Mascot());
 		}
 
 		[Fact]
