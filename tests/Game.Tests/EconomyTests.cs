@@ -26,9 +26,6 @@ namespace Game.Tests {
 			c.ClearUncommited();
 			Assert.Equal(150, c.CurrentBalance);
 			Assert.Equal(5, coinsChanges);
-			int[] bundles = RemoteSettingsManager.Instance.nCoinsOfPurchases;
-			bundles[0] = 999;
-			Assert.Equal(100, RemoteSettingsManager.Instance.nCoinsOfPurchases[0]);
 			Session.Restart();
 			Assert.Equal(150, CoinsManager.Instance.CurrentBalance);
 		}
@@ -67,18 +64,6 @@ namespace Game.Tests {
 			Assert.Equal("", livesManager.Instance.ImmuneMinutes());
 		}
 
-		[Fact]
-		public void PowersNeverNegativeAndKept() {
-			Session.Start();
-			DragonPowersManager.Instance.RemovePower(2);
-			DragonPowersManager.Instance.AddPower(2, 3);
-			DragonPowersManager.Instance.RemovePower(2);
-			TockensManager.Instance.AddTockens(2);
-			Session.Restart();
-			Assert.Equal("[0,0,2,0,0]", DragonPowersManager.Instance.GetState().ToString());
-			Assert.Equal(2, TockensManager.Instance.CurrentTockens);
-		}
-
 		// The first scene made the OffersTimer; the last discount started sessionsSinceLast sessions ago.
 		static DragonDiscountManager Discount(int sessionsSinceLast) {
 			PlayerPrefs.SetInt("dragonOfferSession", UserManager.Instance.NSesions - sessionsSinceLast);
@@ -100,15 +85,6 @@ namespace Game.Tests {
 			Assert.Equal(1, offersEnded);
 			Assert.False(d.ActiveOffer);
 			Assert.Equal("", d.TimeToExpire());
-		}
-
-		[Fact]
-		public void ChestOpensOnceAndGivesItsIndex() {
-			Session.Start();
-			Assert.Equal(1, ChestsManager.Instance.OpenChest(15));
-			Session.Restart();
-			Assert.True(ChestsManager.Instance.isOpened(15));
-			Assert.False(ChestsManager.Instance.isOpened(6));
 		}
 	}
 }

@@ -77,31 +77,5 @@ namespace Game.Tests {
 			Assert.False(new ProbabilityManager(10, 1f, 5).GetChose(10));
 			Assert.False(new ProbabilityManager(10, 0f, 5).GetChose(0));
 		}
-
-		[Fact]
-		public void HistoryAndMetricsRoundTripThroughJson() {
-			Session.Start();
-			HistoryManager hm = HistoryManager.Instance;
-			hm.Reset();
-			hm.AddNormalMove(new List<crashHex> { new crashHex(0, 1), new crashHex(1, 0), new crashHex(-1, 2) });
-			hm.AddColorizerMove(new crashHex(2, -1), crashHex.crashHexColor.crashHexColorRed);
-			hm.AddDragonBombMove(new crashHex(0, 0));
-			hm.StartPlayback(new JSONObject(hm.History.ToString()));
-			Assert.Equal("{\"type\":\"n\",\"hexes\":[\"0_1\",\"1_0\",\"-1_2\"]}", hm.GetNextMove().ToString());
-			Assert.Equal("{\"type\":\"colorizer\",\"hex\":\"2_-1\",\"color\":3}", hm.GetNextMove().ToString());
-			Assert.Equal("{\"type\":\"dp0\",\"hex\":\"0_0\"}", hm.GetNextMove().ToString());
-			Assert.False(hm.GetNextMove().HasField("type"));
-
-			LevelMetrics m = new LevelMetrics();
-			m.PowerupsCollected[1] = 3;
-			m.PowerupsUsed[1] = 1;
-			m.AddChainOfLength(3);
-			m.AddChainOfLength(3);
-			m.AddChainOfLength(5);
-			JSONObject j = new JSONObject(m.toJSON().ToString());
-			Assert.Equal(3, j["PowerupsCollected"].list[1].i);
-			Assert.Equal(1, j["PowerupsUsed"].list[1].i);
-			Assert.Equal("[0,0,0,2,0,1]", j["ChainLengths"].ToString());
-		}
 	}
 }

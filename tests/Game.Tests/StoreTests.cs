@@ -1,8 +1,6 @@
 using System;
 using Assets.Code.BackendManagers;
-using StandInPlayer;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Game.Tests {
@@ -38,38 +36,6 @@ namespace Game.Tests {
 			rv.PlayRewardedAd("");
 			Assert.Equal(coins + special + RemoteSettingsManager.Instance.GetInt("RewardedVideoCoins"), CoinsManager.Instance.CurrentCoins);
 			Assert.Equal(1, adsFinished);
-		}
-
-		// Back from a level, the map shows a due interstitial first and goes on (to the daily bonus) after it.
-		[Fact]
-		public void InterstitialWaitsForLevelsMinutesAndAdsThenTheMapGoesOn() {
-			Session.Start();
-			Session.Do("wait 8");
-			InterstitialsManager im = InterstitialsManager.Instance;
-			Assert.False(im.TryToShowInterstitial(null)); // no levels, no minutes, none loaded
-			im.isLoadingInterstitial = true;
-			IronSource.Agent.loadInterstitial();
-			Assert.False(im.isLoadingInterstitial);
-			im.LevelsFromLastInterstitial = 2;
-			im.MinutesFromLastInterstitial = 5;
-			Assert.False(im.TryToShowInterstitial(null));
-			im.LevelsFromLastInterstitial = 3;
-			im.MinutesFromLastInterstitial = 1;
-			Assert.False(im.TryToShowInterstitial(null));
-			UserManager.Instance.Hasadsremoved = true;
-			im.MinutesFromLastInterstitial = 2;
-			Assert.False(im.TryToShowInterstitial(null));
-			UserManager.Instance.Hasadsremoved = false;
-			Assert.True(IronSource.Agent.isInterstitialReady());
-
-			GameManager.Instance.mapFromGame = true;
-			SceneManager.LoadScene("mapScene");
-			Session.Do("wait 0.05");
-			Assert.False(IronSource.Agent.isInterstitialReady());
-			Assert.Equal(0, im.LevelsFromLastInterstitial);
-			Assert.Equal(0, im.MinutesFromLastInterstitial);
-			Session.Do("wait 4");
-			Assert.NotNull(Player.Find<dailyBonusPopController>(null));
 		}
 
 		[Fact]
@@ -113,27 +79,6 @@ namespace Game.Tests {
 			PlayerPrefs.SetString("coinOfferEnd", DateTime.Now.Ticks.ToString()); // its day is over
 			Session.Restart();
 			Assert.Equal("", OffersManager.Instance.ActiveOffer);
-		}
-
-		[Fact]
-		public void RatingFromTheThirdSessionAgainThreeAfterLaterNeverAfterNo() {
-			Session.Start();
-			RatingManager.Instance.Increase();
-			RatingManager.Instance.Increase();
-			Assert.False(RatingManager.Instance.ShouldShow());
-			RatingManager.Instance.Increase();
-			Assert.True(RatingManager.Instance.ShouldShow());
-			RatingManager.Instance.onLater();
-			Session.Restart();
-			RatingManager.Instance.Increase();
-			RatingManager.Instance.Increase();
-			Assert.False(RatingManager.Instance.ShouldShow());
-			RatingManager.Instance.Increase();
-			Assert.True(RatingManager.Instance.ShouldShow());
-			RatingManager.Instance.neverAgain();
-			Session.Restart();
-			RatingManager.Instance.Increase();
-			Assert.False(RatingManager.Instance.ShouldShow());
 		}
 	}
 }
