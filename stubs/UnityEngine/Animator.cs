@@ -52,8 +52,8 @@ namespace UnityEngine {
 				if (e.time > prev && e.time <= m_Time || (prev == 0f && e.time == 0f)) Engine.SendMessage(gameObject, e.function);
 				if (m_State == null || m_Destroyed) return;
 			}
-			Callback(2);
 			AnimatorController.Transition t = Find(c.any, true) ?? Find(m_State.transitions, false);
+			Callback(2);
 			if (t != null) {
 				Callback(3);
 				Enter(c.Get(t.to));

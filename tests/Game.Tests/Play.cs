@@ -53,7 +53,7 @@ namespace Game.Tests {
 			crashHex[] chain = Line(gc, "0_-1", 5, 3);
 			if (win) {
 				foreach (crashHex h in gc.map.Hexes.Values) h.Depth = 0;
-				foreach (crashHex h in chain) { h.Depth = 1; h.Frozen = false; }
+				foreach (crashHex h in chain) { h.Depth = 1; h.Frozen = false; h.Junk = false; }
 			} else {
 				gc.levelInfo.movements = gc.levelMetrics.CurrentMovements + 1;
 			}

@@ -124,10 +124,12 @@ namespace Game.Tests {
 		[Fact]
 		public void AskStateWithTheSentIdRestoresThatBoard() {
 			GameController gc = Play.Level(1);
+			crashHex[] chain = Chain(gc);
+			foreach (crashHex h in chain) h.Depth = 1;
 			string board = gc.map.GetState().ToString();
 			Session.Do("call GameController.onSendState", "wait 0.5");
 			string id = LastId();
-			Play.Drag(Chain(gc));
+			Play.Drag(chain);
 			Session.Do("wait 3");
 			Assert.NotEqual(board, gc.map.GetState().ToString());
 			Session.Do("type tf_state " + id, "call GameController.onAskState", "wait 0.5");
