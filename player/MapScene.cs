@@ -28,11 +28,11 @@ namespace StandInPlayer {
 				for (int w = 0; w < WorldsManager.Instance.Worlds.Length; w++) {
 					int last = WorldsManager.Instance.Worlds[w].lastLevel;
 					if (last / 6 != s - 1) continue;
-					// isUnlockedImage marks the picture locksToggler shows until the world is complete: the lock.
+					// isUnlockedImage marks the picture locksToggler shows once the world is complete.
 					for (int k = 0; k < 2; k++) {
 						locksToggler lock_ = UiWith<locksToggler>(k == 0 ? "lock" + w : "unlocked" + w, seg, 300, 300, Px(last), Py(last) + 250);
 						lock_.worldIndex = w;
-						lock_.isUnlockedImage = k == 0;
+						lock_.isUnlockedImage = k == 1;
 					}
 				}
 				foreach (int stars in ChestsManager.Instance.ChestStarPoints) {

@@ -73,8 +73,8 @@ public class MenuPopupsController : MonoBehaviour, CampainsManager.ICampainsMana
         if (OffersManager.Instance.ShouldStartOffer())
         {
             int ind = OffersManager.Instance.OfferIndex();
-            // The offer index is one-based; zero or less shows no offer and, as written, never
-            // reaches the campaign step.
+            // The offer index is one-based; zero or less shows no offer and goes on to the campaign
+            // step.
             if (ind > 0)
             {
                 
@@ -87,6 +87,10 @@ public class MenuPopupsController : MonoBehaviour, CampainsManager.ICampainsMana
                 cpc.Listener = this;
                 navigationController.Push(o);
 
+            }
+            else
+            {
+                this.onCoinOffersPopupClosed();
             }
         }
         else

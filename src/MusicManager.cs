@@ -23,6 +23,8 @@ public class MusicManager : MonoBehaviour {
 	public void SetMusic(string fnm){
 		//dont change the music
 		if(currentmusic!=fnm){
+			//a crossfade still running is finished first
+			if(tempSource!=null) DOTween.Complete(tempSource);
 			//create a new source
 			tempSource=gameObject.AddComponent<AudioSource>();
 			tempSource.volume=PlayerPrefs.GetFloat("musicVol",0.5f);

@@ -64,9 +64,12 @@ public class RestInterface : MonoBehaviour {
             var unescaped = p.Value.Replace(@"\", string.Empty);           
             WWW www = new WWW(unescaped);
             yield return www;
-            // Files are named "ld" plus the leaderboard key, and an existing file is overwritten.
+            // Files are named "ld" plus the leaderboard key, and an existing file is overwritten
+            // only by a picture that arrived.
             string path = System.IO.Path.Combine(Application.persistentDataPath, "ld" + p.Key + ".jpg");
-			System.IO.File.WriteAllBytes(path, www.bytes);
+			if (string.IsNullOrEmpty(www.error) && www.bytes.Length > 0)
+				System.IO.File.WriteAllBytes(path, www.bytes);
+			www.Dispose();
 		}
 
         LeaderboardManager.Instance.onLeaderImagesDownloaded ();
@@ -85,7 +88,9 @@ public class RestInterface : MonoBehaviour {
             WWW www = new WWW(f.picture);
             yield return www;
 			string path = System.IO.Path.Combine(Application.persistentDataPath, f.LocalPicturePath());
-            System.IO.File.WriteAllBytes(path, www.bytes);
+            if (string.IsNullOrEmpty(www.error) && www.bytes.Length > 0)
+                System.IO.File.WriteAllBytes(path, www.bytes);
+            www.Dispose();
         }
 
         FriendsManager.Instance.onFriendsImagesDownloaded ();
@@ -100,7 +105,9 @@ public class RestInterface : MonoBehaviour {
 		WWW www = new WWW(url);
 		yield return www;
 		string path = System.IO.Path.Combine(Application.persistentDataPath, localName);
-		System.IO.File.WriteAllBytes(path, www.bytes);
+		if (string.IsNullOrEmpty(www.error) && www.bytes.Length > 0)
+			System.IO.File.WriteAllBytes(path, www.bytes);
+		www.Dispose();
 
 	}
 
@@ -184,6 +191,7 @@ public class RestInterface : MonoBehaviour {
                 }
             }
         }
+        webRequest.Dispose();
     }
 
     /// <summary>

@@ -101,6 +101,7 @@ public class achievementItemController : MonoBehaviour {
         {
             // Waits until the download finishes; bytes are read before the WWW is disposed.
             yield return www;
+            if (!string.IsNullOrEmpty(www.error)) yield break;
             imagebytes = www.bytes;
         }
         UserManager.Instance.SendFullTweet ("#ColorBuddies "+a.name+" achievement acomplished!", imagebytes,RemoteSettingsManager.Instance.GetString("AchievemnetsAppLinkUrl"));

@@ -43,8 +43,8 @@ public class achievementsScrollController : MonoBehaviour {
 
 	// Update is called once per frame
 	void Update () {
-		// The Android back key leaves the screen; GetKey fires on every frame it is held.
-		if (Application.platform == RuntimePlatform.Android && Input.GetKey (KeyCode.Escape)) {
+		// The Android back key leaves the screen, once a press.
+		if (Application.platform == RuntimePlatform.Android && Input.GetKeyDown (KeyCode.Escape)) {
 			onBack ();
 		}
 	}

@@ -1044,11 +1044,12 @@ public class crashHex : Hex {
     public void setStateFromJson(JSONObject j) {
 		bool pEnabled = false;
 		j.GetField(ref pEnabled, "enabled", null);
+		Enabled = pEnabled;
 		bool pActive = false;
 		j.GetField(ref pActive, "active", null);
-		// Active, depth, rock, color and ice go through their setters so their visuals update. The
-		// other fields are written raw and shown by the RecalculateState at the end. Missing keys
-		// keep the default given here.
+		// Enabled, active, depth, rock, color, ice, required, walls and spinner go through their
+		// setters so their visuals update. The other fields are written raw and shown by the
+		// RecalculateState at the end. Missing keys keep the default given here.
 		Active = pActive;
 		int pDepth = 0;
 		j.GetField(ref pDepth, "depth", null);
@@ -1085,10 +1086,13 @@ public class crashHex : Hex {
 		j.GetField(ref currentColorized, "currentColorized", null);
 		int pRequired = 0;
 		j.GetField(ref pRequired, "required", null);
+		Required = pRequired;
 		int pWalls = 0;
 		j.GetField(ref pWalls, "walls", null);
+		Walls = pWalls;
 		bool pInSpinner = false;
 		j.GetField(ref pInSpinner, "inSpinner", null);
+		InSpinner = pInSpinner;
 		
 		RecalculateState();
 	}

@@ -25,6 +25,9 @@ public class dragonPowerupsPopupController : MonoBehaviour, animationEventsListe
 
 	private int[] sellInfo;
 
+	// Set once the popup starts closing, so a tap during the closing slide does nothing.
+	private bool closing;
+
 	public Button powerUpsBtton;
     
     public LevelMetrics levelMetrics;
@@ -130,6 +133,8 @@ public class dragonPowerupsPopupController : MonoBehaviour, animationEventsListe
 
 	public void onClose() {
 		SoundEffectsManager.Instance.PlayEffect((AudioClip)Resources.Load ("sounds/tap"));
+		if (closing) return;
+		closing = true;
 
 		dragonPopController d = GetComponentInChildren<dragonPopController> ();
 		// Tag 0 makes onAnimationComplete pop the popup without the button bounce.
@@ -189,6 +194,8 @@ public class dragonPowerupsPopupController : MonoBehaviour, animationEventsListe
 	/// then close with tag 1.
 	/// </summary>
 	void MakePurchase (long coins, long powers) {
+		if (closing) return;
+		closing = true;
 		AnalyticsEvent.ItemAcquired(AcquisitionType.Soft, "popstore", System.Convert.ToSingle(powers), "DP" + powerUpIndex.ToString(), DragonDiscountManager.Instance.ActiveOffer ? "offer" : "normal", null, null);
 		FacebookAnalyticsManager.LogItemAquired ("DP" + powerUpIndex.ToString(), "popstore", (int)powers);
 

@@ -20,10 +20,10 @@ public class Layout
 
     public Vector2 hex2Pixel(Hex h)
     {
-        // wfactor and hfactor shift every centre by a fraction of the size; Pixel2Hex removes the
-        // same shift first.
-        float x = (float)((orientation.f0 * h.q + orientation.f1 * h.r) * this.size.x + size.x * orientation.wfactor);
-        float y = (float)((orientation.f2 * h.q + orientation.f3 * h.r) * this.size.y + size.y * orientation.hfactor);
+        // wfactor and hfactor shift every centre by a fraction of the size, and the origin moves it;
+        // Pixel2Hex removes both first.
+        float x = (float)((orientation.f0 * h.q + orientation.f1 * h.r) * this.size.x + size.x * orientation.wfactor + origin.x);
+        float y = (float)((orientation.f2 * h.q + orientation.f3 * h.r) * this.size.y + size.y * orientation.hfactor + origin.y);
 
         return new Vector2(x, y);
     }

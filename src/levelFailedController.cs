@@ -147,9 +147,8 @@ public class levelFailedController : MonoBehaviour, animationEventsListener, Rew
 			CancelInvoke ();
 			CoinsManager.Instance.RemoveCoins (nCoinsPrice);
 			MusicManager.Instance.StopImmediatelly ();
-			// Bit 4 marks a coin-bought extension, and bit 3 marks an ad-bought one. Using +=
-			// instead of |= would carry into other bits if the same one were set twice.
-			gameController.levelMetrics.ExtraPurchasesBitfield += 1 << 4;
+			// Bit 4 marks a coin-bought extension, and bit 3 marks an ad-bought one.
+			gameController.levelMetrics.ExtraPurchasesBitfield |= 1 << 4;
 
 			GetComponentInChildren<dragonPopController> ().Disapear (this, 0);
 			NavigationItem navItem = GetComponent<NavigationItem> ();
@@ -180,7 +179,7 @@ public class levelFailedController : MonoBehaviour, animationEventsListener, Rew
 			// onAdFinished fires through this listener only when the ad completes, and it grants
 			// nAdMoves through tag 4.
 			RewardedVideoManager.Instance.Listener = this;
-			gameController.levelMetrics.ExtraPurchasesBitfield += 1 << 3;
+			gameController.levelMetrics.ExtraPurchasesBitfield |= 1 << 3;
 			RewardedVideoManager.Instance.PlayRewardedAd ("ExtendLevel");
 		}
 	}

@@ -19,19 +19,19 @@ public class locksToggler : MonoBehaviour
 	{
 		// A complete world hides the locked image and shows the unlocked one.
 		if (WorldsManager.Instance.isWorldComplete (worldIndex)) {
-			gameObject.transform.localScale = isUnlockedImage? Vector3.zero : Vector3.one;
-		} else {
 			gameObject.transform.localScale = isUnlockedImage? Vector3.one : Vector3.zero;
+		} else {
+			gameObject.transform.localScale = isUnlockedImage? Vector3.zero : Vector3.one;
 		}
 	}
 
 	public void MakeLocked(){
-		gameObject.transform.localScale = isUnlockedImage? Vector3.one : Vector3.zero;
+		gameObject.transform.localScale = isUnlockedImage? Vector3.zero : Vector3.one;
 	}
 		
 	public void MakeUnlocked()
 	{
-		gameObject.transform.localScale = isUnlockedImage? Vector3.zero : Vector3.one;
+		gameObject.transform.localScale = isUnlockedImage? Vector3.one : Vector3.zero;
 
 	}
 	// Update is called once per frame

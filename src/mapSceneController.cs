@@ -165,9 +165,8 @@ public class mapSceneController : MonoBehaviour, dailyBonusPopController.IDaylyb
     }
 
     void Update() {
-        // GetKey is true on every frame the key is held, so onBack can run more than once during a
-        // single press.
-        if ((Application.platform == RuntimePlatform.Android) && Input.GetKey(KeyCode.Escape)) {
+        // GetKeyDown is true on the press's first frame only, so onBack runs once a press.
+        if ((Application.platform == RuntimePlatform.Android) && Input.GetKeyDown(KeyCode.Escape)) {
             onBack();
         }
     }

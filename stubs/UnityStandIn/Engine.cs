@@ -83,7 +83,7 @@ namespace UnityStandIn {
 			prefabs.Clear(); scenes.Clear(); Log.Clear(); Errors.Clear(); leftEmpty.Clear();
 			pendingScene = null; CurrentScene = null; deferred = null; assetDepth = 0; assetComponents = null;
 			time = levelLoadTime = 0; FrameCount = 0;
-			Input.held = Input.wasHeld = false; Input.keys.Clear();
+			Input.held = Input.wasHeld = false; Input.keys.Clear(); Input.wasKeys.Clear();
 			Camera.Forget(); PlayerPrefs.Forget();
 			if (OnReset != null) OnReset();
 		}
@@ -141,6 +141,7 @@ namespace UnityStandIn {
 				}
 			}
 			Input.wasHeld = Input.held;
+			Input.wasKeys.Clear(); Input.wasKeys.UnionWith(Input.keys);
 			while (destroyQueue.Count > 0) {
 				Object[] q = destroyQueue.ToArray();
 				destroyQueue.Clear();

@@ -123,7 +123,8 @@ namespace Game.Tests {
 			Session.Do("call GameController.onDragonBomb", "wait 1");
 			dragonPowerupsPopupController popup = Player.Find<dragonPowerupsPopupController>(null);
 			Assert.Equal("BUY FOR 50", popup.lbl_price1.text);
-			Session.Do("call dragonPowerupsPopupController.onBuy1", "wait 2");
+			// A second tap during the closing slide buys nothing more.
+			Session.Do("call dragonPowerupsPopupController.onBuy1", "wait 0.5", "call dragonPowerupsPopupController.onBuy1", "wait 2");
 			Assert.Equal(1, DragonPowersManager.Instance.CurrentPower(0));
 			Assert.Equal(coins - 50, CoinsManager.Instance.CurrentCoins);
 			Assert.Equal("1", gc.btn_dragon1.GetComponent<powerupsButton>().lbl_count.text);

@@ -3,11 +3,12 @@ using System.Text.RegularExpressions;
 using Assets.Code.BackendManagers;
 using StandInPlayer;
 using UnityStandIn;
+using UnityEngine;
 using Xunit;
 using Color = crashHex.crashHexColor;
 
 namespace Game.Tests {
-	// Login, settings, the social popup, the friends bar, records for the server, and the level's debug
+	// Login, settings and music, the social popup, the friends bar, records for the server, and the level's debug
 	// buttons that send and ask its state and history.
 	public class SocialJobTests {
 		// The main menu with the launch offer closed: a new player, or a restart.
@@ -48,9 +49,12 @@ namespace Game.Tests {
 			Assert.Equal("Log Out", FbText());
 			Session.Do("call settingsController.onFB", "wait 0.5");
 			Assert.Equal("Log In", FbText());
+			// Offline, the picture download fails and the picture kept from the first login stays.
+			RestServer.Offline = true;
 			Session.Do("call settingsController.onFB", "wait 0.5");
 			Assert.Equal("Log Out", FbText());
 			Assert.Equal(paid, CoinsManager.Instance.CurrentCoins);
+			Assert.NotNull(UserManager.Instance.Myself.PictureImage);
 		}
 
 		[Fact]
@@ -67,6 +71,24 @@ namespace Game.Tests {
 			Assert.Equal(0.2f, s.sld_music.value);
 			Assert.Equal(0.8f, s.sld_effects.value);
 			Assert.True(Engine.Errors.Count == 0, string.Join("\n", Engine.Errors));
+		}
+
+		[Fact]
+		public void SettingsCloseOverTheLaunchOfferThatHasNoRopes() {
+			Session.Start();
+			Session.Do("wait 8", "call mainMenuController.onSettings", "wait 1", "call settingsController.onClose", "wait 2");
+			Assert.Null(Player.Find<settingsController>(null));
+			Assert.NotNull(Player.Find<SpecialAdOfferPopupController>(null));
+			Assert.True(Engine.Errors.Count == 0, string.Join("\n", Engine.Errors));
+		}
+
+		[Fact]
+		public void MusicChangedAgainDuringACrossfadeEndsWithTheNewTrackAlonePlaying() {
+			Menu();
+			Session.Do("call MusicManager.SetMusic level-failed", "wait 1", "call MusicManager.SetMusic ColorBuddies/ColorBuddiesTheme", "wait 4");
+			Assert.True(MusicManager.Instance.Music != null);
+			Assert.EndsWith("ColorBuddiesTheme", MusicManager.Instance.Music.clip.name);
+			Assert.Single(MusicManager.Instance.GetComponents<AudioSource>(), s => s.isPlaying);
 		}
 
 		[Fact]
@@ -126,6 +148,13 @@ namespace Game.Tests {
 			GameController gc = Play.Level(1);
 			crashHex[] chain = Chain(gc);
 			foreach (crashHex h in chain) h.Depth = 1;
+			// A tile away from the move whose enabled flag, king, walls and spinner differ from the level file's.
+			crashHex other = null;
+			foreach (crashHex h in gc.map.Hexes.Values) if (h.distance(chain[1]) > 3) other = h;
+			other.Required = 5;
+			other.Walls = 1;
+			other.InSpinner = true;
+			other.Enabled = false;
 			string board = gc.map.GetState().ToString();
 			Session.Do("call GameController.onSendState", "wait 0.5");
 			string id = LastId();
