@@ -2112,7 +2112,7 @@ public class GameController : MonoBehaviour, IRestInterfaceListener {
 				int levelIndex = 0;
 				j.GetField (ref levelIndex, "level");
 				GameManager.Instance.CurrentLevelIndex = levelIndex;
-                // LoadLevel adds levelExtraMoves to the level info again.
+                // LoadLevel reads the level file again and adds levelExtraMoves to it once.
                 LoadLevel();
                 JSONObject metrics =  j.GetField ("metrics");
 				List<JSONObject> pic = metrics.GetField ("PowerupsCollected").list;

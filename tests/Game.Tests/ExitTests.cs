@@ -118,8 +118,7 @@ namespace Game.Tests {
 			Assert.NotSame(complete.star_on, complete.stars[2].sprite);
 			Session.Do("call levelCompleteController.onNext", "wait 5");
 			Assert.Equal("mapScene", Engine.CurrentScene);
-			RectTransform mascot = Player.Find<mapListController>(null).dragon.GetComponent<RectTransform>();
-			Assert.Equal(new Vector2(-250, 2048 + 1024 - 850 + 306), mascot.anchoredPosition);
+			Assert.Equal(new Vector2(-250, 2048 + 1024 - 850 + 306), Play.Mascot());
 			Assert.Equal(Vector3.one, Player.Find<locksToggler>("unlocked0").transform.localScale);
 			Assert.Equal(Vector3.zero, Player.Find<locksToggler>("lock0").transform.localScale);
 		}
@@ -129,9 +128,9 @@ namespace Game.Tests {
 			GameController gc = Play.Level(11);
 			Play.LastMove(gc, true);
 			Session.Do("wait 3", "call levelCompleteController.onNext", "wait 5");
-			Vector2 mascot = Player.Find<mapListController>(null).dragon.GetComponent<RectTransform>().anchoredPosition;
+			Vector2 mascot = Play.Mascot();
 			Session.Do("call mapSceneController.onBack", "wait 1", "call mainMenuController.onPlay", "wait 0.2");
-			Assert.Equal(mascot, Player.Find<mapListController>(null).dragon.GetComponent<RectTransform>().anchoredPosition);
+			Assert.Equal(mascot, Play.Mascot());
 			Assert.True(Engine.Errors.Count == 0, string.Join("\n", Engine.Errors));
 		}
 

@@ -23,6 +23,9 @@ namespace Game.Tests {
 			return StandInPlayer.Player.Find<mapSceneController>(null);
 		}
 
+		// Where the map's mascot stands.
+		public static Vector2 Mascot() { return StandInPlayer.Player.Find<mapListController>(null).dragon.GetComponent<RectTransform>().anchoredPosition; }
+
 		public static crashHex Cell(GameController gc, string key) { return (crashHex)gc.map.Hexes[key]; }
 
 		public static void Tap(crashHex h) {

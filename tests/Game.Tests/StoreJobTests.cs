@@ -24,8 +24,6 @@ namespace Game.Tests {
 
 		static bundleItemController Row(int i) { return Player.Find<bundleItemController>(null, null, i); }
 
-		static Vector2 Mascot() { return Player.Find<mapListController>(null).dragon.GetComponent<RectTransform>().anchoredPosition; }
-
 		static void ToMap() {
 			Session.Restart();
 			Do("wait 8", "call mainMenuController.onPlay", "wait 2");
@@ -144,14 +142,14 @@ namespace Game.Tests {
 			Do("wait 12", "call levelCompleteController.onNext", "wait 0.1");
 			Assert.Contains("[ironSource] interstitial", Engine.Log);
 			Assert.Equal(0, InterstitialsManager.Instance.LevelsFromLastInterstitial);
-			Vector2 won = Mascot();
+			Vector2 won = Play.Mascot();
 			Do("wait 4");
 			Assert.NotNull(Player.Find<dailyBonusPopController>(null));
-			Vector2 walked = Mascot();
+			Vector2 walked = Play.Mascot();
 			Assert.NotEqual(won, walked);
 			// Entered from the menu, the map puts the mascot at the next level with no walk.
 			Do("call dailyBonusPopController.onCollect", "wait 4", "call mapSceneController.onBack", "wait 1", "call mainMenuController.onPlay", "wait 0.2");
-			Assert.Equal(walked, Mascot());
+			Assert.Equal(walked, Play.Mascot());
 		}
 
 		[Fact]
