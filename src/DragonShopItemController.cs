@@ -111,7 +111,7 @@ public class DragonShopItemController : MonoBehaviour {
 		dragonShopController d = GetComponentInParent<dragonShopController>();
 		// The popup is pushed onto the shop's navigation stack; powerUpIndex must be set before
 		// its Start reads it.
-		GameObject popper = (GameObject) Instantiate (d.DragonPowerupPopup);
+		GameObject popper = Instantiate (d.DragonPowerupPopup);
 		dragonPowerupsPopupController m = popper.GetComponent<dragonPowerupsPopupController>();
 		m.powerUpIndex = index;
 

@@ -18,9 +18,9 @@ public class FractionalHex
 
     public Hex round()
     {
-        double qi = (double)System.Math.Round(this.q);
-        double ri = (double)System.Math.Round(this.r);
-        double si = (double)System.Math.Round(this.s);
+        double qi = System.Math.Round(this.q);
+        double ri = System.Math.Round(this.r);
+        double si = System.Math.Round(this.s);
         double q_diff = System.Math.Abs(qi - this.q);
         double r_diff = System.Math.Abs(ri - this.r);
         double s_diff = System.Math.Abs(si - this.s);

@@ -166,7 +166,7 @@ public class GameController : MonoBehaviour, IRestInterfaceListener {
 		HistoryManager.Instance.Reset ();
         AnalyticsEvent.LevelStart(GameManager.Instance.CurrentLevelIndex+1);
         FacebookAnalyticsManager.LogLevelStartEvent( (GameManager.Instance.CurrentLevelIndex+1).ToString());
-        GameObject cpn = Instantiate(CloudsOutPrefab, CloudsCanvas.transform) as GameObject;
+        GameObject cpn = Instantiate(CloudsOutPrefab, CloudsCanvas.transform);
         cpn.transform.localScale =new Vector3(300,300,300);
         MusicManager.Instance.Stop ();
 
@@ -269,7 +269,7 @@ public class GameController : MonoBehaviour, IRestInterfaceListener {
 			string pname = tuttorials2Show [0];
 			tuttorials2Show.RemoveAt (0);
 			NavigationController nc = popupCanvas.GetComponent<NavigationController> ();
-			GameObject pn = Instantiate (tutorialPop)as GameObject;
+			GameObject pn = Instantiate (tutorialPop);
 			tutorialPopupController c = pn.GetComponent<tutorialPopupController> ();
 			c.popername = pname;
 			c.gameController = this;
@@ -474,7 +474,7 @@ public class GameController : MonoBehaviour, IRestInterfaceListener {
 								{
 									selectedHexes.Add (currentHex);
 									HistoryManager.Instance.AddTntMove (currentHex);
-									GameObject ba = Instantiate (broomAppliedPrefab) as GameObject;
+									GameObject ba = Instantiate (broomAppliedPrefab);
 									ba.transform.SetParent (currentHex.colorContainerNode.transform, false);
 									MakeRemoval ();
 									UserManager.Instance.IncreaseCounter ("cntr_tnts",false);
@@ -497,7 +497,7 @@ public class GameController : MonoBehaviour, IRestInterfaceListener {
 									if (Input.mousePosition.x >= worldCorners [0].x && Input.mousePosition.x <= worldCorners [2].x && Input.mousePosition.y >= worldCorners [0].y && Input.mousePosition.y <= worldCorners [2].y) {
 
 									} else {
-										GameObject ba = Instantiate (colorizerAppliedPrefab) as GameObject;
+										GameObject ba = Instantiate (colorizerAppliedPrefab);
 										ba.transform.SetParent (currentHex.colorContainerNode.transform, false);
 
 										currentHex.Color = colorizerColor;
@@ -525,7 +525,7 @@ public class GameController : MonoBehaviour, IRestInterfaceListener {
 									btn_dragon1.GetComponent<powerupsButton> ().setCount (DragonPowersManager.Instance.CurrentPower(0));
 									StopBombing (false);
 									GameObject ob = Instantiate (DragonBombParticles, currentHex.colorContainerNode.transform);
-									GameObject ba = Instantiate (broomAppliedPrefab) as GameObject;
+									GameObject ba = Instantiate (broomAppliedPrefab);
 									ba.transform.SetParent (currentHex.colorContainerNode.transform, false);
 								}
 								break;
@@ -543,7 +543,7 @@ public class GameController : MonoBehaviour, IRestInterfaceListener {
 									btn_dragon2.GetComponent<powerupsButton> ().setCount (DragonPowersManager.Instance.CurrentPower(1));
 									StopDragonX (false);
 									GameObject ob = Instantiate (DragonXParticles, currentHex.colorContainerNode.transform);
-									GameObject ba = Instantiate (broomAppliedPrefab) as GameObject;
+									GameObject ba = Instantiate (broomAppliedPrefab);
 									ba.transform.SetParent (currentHex.colorContainerNode.transform, false);
 								}
 								break;
@@ -561,7 +561,7 @@ public class GameController : MonoBehaviour, IRestInterfaceListener {
 									btn_dragon4.GetComponent<powerupsButton> ().setCount (DragonPowersManager.Instance.CurrentPower(3));
 									StopDragonLine (false);
 									GameObject ob = Instantiate (DragonLineParticles, currentHex.colorContainerNode.transform);
-									GameObject ba = Instantiate (broomAppliedPrefab) as GameObject;
+									GameObject ba = Instantiate (broomAppliedPrefab);
 									ba.transform.SetParent (currentHex.colorContainerNode.transform, false);
 								}
 								break;
@@ -579,7 +579,7 @@ public class GameController : MonoBehaviour, IRestInterfaceListener {
                                     FacebookAnalyticsManager.LogDPSpent("DP2", (GameManager.Instance.CurrentLevelIndex + 1).ToString(), 1);
                                     btn_dragon3.GetComponent<powerupsButton> ().setCount (DragonPowersManager.Instance.CurrentPower(2));
 									StopDragonDiamond (false);
-									GameObject ba = Instantiate (broomAppliedPrefab) as GameObject;
+									GameObject ba = Instantiate (broomAppliedPrefab);
 									ba.transform.SetParent (currentHex.colorContainerNode.transform, false);
 								}
 								break;
@@ -619,7 +619,7 @@ public class GameController : MonoBehaviour, IRestInterfaceListener {
 								break;
 							}
 						} else {
-							GameObject zg = Instantiate (zong) as GameObject;
+							GameObject zg = Instantiate (zong);
 							zg.transform.SetParent(currentHex.ShapeNode.transform,false);
 						}
 					}
@@ -663,7 +663,7 @@ public class GameController : MonoBehaviour, IRestInterfaceListener {
 									while (selectedHexes.Count > lindex+1) {
 										crashHex sh = selectedHexes [selectedHexes.Count-1];
 										sh.Selected = false;
-										LineRenderer lr = sh.JoinNode.GetComponent<LineRenderer> () as LineRenderer;
+										LineRenderer lr = sh.JoinNode.GetComponent<LineRenderer> ();
 										lr.SetPosition (0, new Vector3 (0, 0, 0));
 										lr.SetPosition (1, new Vector3 (0, 0, 0));
 										Transform t  = lr.gameObject.transform.GetChild (0);
@@ -702,7 +702,7 @@ public class GameController : MonoBehaviour, IRestInterfaceListener {
 										theColor = target.Color;
 									}
 									crashHex prev = selectedHexes [selectedHexes.Count - 2];
-									LineRenderer lr = currentHex.JoinNode.GetComponent<LineRenderer> () as LineRenderer;
+									LineRenderer lr = currentHex.JoinNode.GetComponent<LineRenderer> ();
 									lr.SetPosition (0, currentHex.ShapeNode.transform.position);
 									lr.SetPosition (1, prev.ShapeNode.transform.position);
 									// Colour index 0 (white) is used at the ends that touch a
@@ -753,7 +753,7 @@ public class GameController : MonoBehaviour, IRestInterfaceListener {
         // Link lines are reset for every selected hex even when the status is not Active, so power
         // modes leave no lines behind.
         foreach (crashHex sh in selectedHexes) {
-			LineRenderer lr = sh.JoinNode.GetComponent<LineRenderer> () as LineRenderer;
+			LineRenderer lr = sh.JoinNode.GetComponent<LineRenderer> ();
 			lr.SetPosition (0, new Vector3 (0, 0, 0));
 			lr.SetPosition (1, new Vector3 (0, 0, 0));
 			Transform t  = lr.gameObject.transform.GetChild (0);
@@ -1239,14 +1239,14 @@ public class GameController : MonoBehaviour, IRestInterfaceListener {
 							maxDelay = (float)h.MoveRange;
 						}
 						Sequence ins = DG.Tweening.DOTween.Sequence ();
-						ins.Append (h.ColorContainerNode.transform.DOMoveY (h.ShapeNode.transform.position.y - map.Size / 2, (float)(0.1f * h.MoveRange))).SetEase (Ease.Linear);
+						ins.Append (h.ColorContainerNode.transform.DOMoveY (h.ShapeNode.transform.position.y - map.Size / 2, 0.1f * h.MoveRange)).SetEase (Ease.Linear);
 						ins.Append (h.ColorContainerNode.transform.DOMoveY (map.Size / 2, 0.1f).SetRelative ().SetEase (Ease.OutFlash));					
 					}
 				}
 			}
 			// Waits for the longest fall at 0.1 s per row plus the 0.1 s bounce and a margin: a
 			// 4-row fall waits 0.65 s.
-			Invoke ("AfterHexesMoved" , (float)(0.1f* (maxDelay+1f) + 0.15f));
+			Invoke ("AfterHexesMoved" , 0.1f* (maxDelay+1f) + 0.15f);
 		}
 	}
 
@@ -1352,7 +1352,7 @@ public class GameController : MonoBehaviour, IRestInterfaceListener {
 			}
 			if (special != null) {
 				special.ClearDropingFeatures ();
-				GameObject pe = Instantiate (powerupsEntryPrefab, special.colorContainerNode.transform, false)as GameObject;
+				GameObject pe = Instantiate (powerupsEntryPrefab, special.colorContainerNode.transform, false);
 				yield return new WaitForSeconds (0.6f);
 			}
 
@@ -1468,7 +1468,7 @@ public class GameController : MonoBehaviour, IRestInterfaceListener {
 			n--;
 			levelMetrics.CurrentScore += mscore;
 			lbl_score.text = levelMetrics.CurrentScore + "";
-			GameObject xrt = Instantiate (xarti, hexesRoot.transform) as GameObject;
+			GameObject xrt = Instantiate (xarti, hexesRoot.transform);
 			papers.Add (xrt);
 			xrt.transform.position = new Vector3 (0, 12, 0);
 			xrt.transform.localScale = new Vector3 (0.5f, 0.5f, 0.5f);
@@ -1493,7 +1493,7 @@ public class GameController : MonoBehaviour, IRestInterfaceListener {
 
 	private void ShowLevelCompletePopup(){
 		NavigationController nc = popupCanvas.GetComponent<NavigationController> ();
-		GameObject pn = Instantiate(levelCompletePrefab)as GameObject;
+		GameObject pn = Instantiate(levelCompletePrefab);
 		levelCompleteController c = pn.GetComponent<levelCompleteController> ();
 		c.gameController = this;
 		nc.Push (pn);
@@ -1610,7 +1610,7 @@ public class GameController : MonoBehaviour, IRestInterfaceListener {
 
 	private void OnGameOver(){
 		NavigationController nc = popupCanvas.GetComponent<NavigationController> ();
-		GameObject pn = Instantiate(gameOverPrefab)as GameObject;
+		GameObject pn = Instantiate(gameOverPrefab);
 		levelFailedController c = pn.GetComponent<levelFailedController> ();
 		c.gameController = this;
 		nc.Push (pn);
@@ -1630,7 +1630,7 @@ public class GameController : MonoBehaviour, IRestInterfaceListener {
 		if (levelStatus != LevelStatus.levelStatusFailMovements && levelStatus != LevelStatus.levelStatusSuccess) {
 			SoundEffectsManager.Instance.PlayEffect (Resources.Load<AudioClip> ("sounds/tap"));
 			NavigationController nc = popupCanvas.GetComponent<NavigationController> ();
-			GameObject pn = Instantiate (pausePrefab)as GameObject;
+			GameObject pn = Instantiate (pausePrefab);
 			PauseController c = pn.GetComponent<PauseController> ();
 			c.gamecontroller = this;
 			// The popup is pushed onto the navigation stack, and onTouchDown then ignores the
@@ -1723,7 +1723,7 @@ public class GameController : MonoBehaviour, IRestInterfaceListener {
 
 	private void ShowSimplePowerPopup(string name){
 		NavigationController nc = popupCanvas.GetComponent<NavigationController> ();
-		GameObject pn = Instantiate (SimplePowerPopup) as GameObject;
+		GameObject pn = Instantiate (SimplePowerPopup);
 		simpleAnimatedPopupController c = pn.GetComponent<simpleAnimatedPopupController> ();
 		c.popupname = name;
 		nc.Push (pn);
@@ -1731,7 +1731,7 @@ public class GameController : MonoBehaviour, IRestInterfaceListener {
 
 	private void ShowPowerupPopup(int index,Button b){
 		NavigationController nc = popupCanvas.GetComponent<NavigationController> ();
-		GameObject pn = Instantiate (DragonPowerupPopup) as GameObject;
+		GameObject pn = Instantiate (DragonPowerupPopup);
 		dragonPowerupsPopupController c = pn.GetComponent<dragonPowerupsPopupController> ();
 		c.powerUpIndex = index;
 		c.powerUpsBtton = b;

@@ -95,7 +95,7 @@ public class LocalizationManager : MonoBehaviour {
 				break;
 			}
 			if(flag==null)return null;
-			return(Sprite)Resources.Load<Sprite>(flag);
+			return Resources.Load<Sprite>(flag);
 		}
 	}
 	//returns true if the popup selecting language should be shown

@@ -55,7 +55,7 @@ public class MenuPopupsController : MonoBehaviour, CampainsManager.ICampainsMana
         if (!UserManager.Instance.HasReceivedSonyGift && isSonyPhone)
         {
             var navigationController = GetComponent<NavigationController>();
-            GameObject sPopup = Instantiate(this.sonyPopup) as GameObject;
+            GameObject sPopup = Instantiate(this.sonyPopup);
             sPopup.GetComponent<sonypopcontroller>().Listener = this;
             navigationController.Push(sPopup);
         } else
@@ -80,7 +80,7 @@ public class MenuPopupsController : MonoBehaviour, CampainsManager.ICampainsMana
                 
                 CoinProduct product = ProductsManager.Instance.Products[ind - 1];
                 var navigationController = GetComponent<NavigationController>();
-                GameObject o = Instantiate(this.coinsOfferPopup) as GameObject;
+                GameObject o = Instantiate(this.coinsOfferPopup);
 
                 coinOffersController cpc = o.GetComponent<coinOffersController>();
                 cpc.Product = product;
@@ -105,7 +105,7 @@ public class MenuPopupsController : MonoBehaviour, CampainsManager.ICampainsMana
 
   public void OnDestroy()
   {
-    CampainsManager.Instance.Listener = (CampainsManager.ICampainsManagerListener) null;
+    CampainsManager.Instance.Listener = null;
   }
 
   public void onCoinOffersPopupClosed()
@@ -131,7 +131,7 @@ public class MenuPopupsController : MonoBehaviour, CampainsManager.ICampainsMana
   public void ShowSpecialPopup()
   {
     var navigationController = GetComponent<NavigationController>();
-    GameObject o = Instantiate(this.specialOffersPopup) as GameObject;
+    GameObject o = Instantiate(this.specialOffersPopup);
     navigationController.Push(o);
   }
 }

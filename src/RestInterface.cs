@@ -152,8 +152,8 @@ public class RestInterface : MonoBehaviour {
 
 		JSONObject jSON = req.toJSON ();
 		byte[] data = Encoding.UTF8.GetBytes (jSON.ToString(false));
-		webRequest.uploadHandler = (UploadHandler)new UploadHandlerRaw(data);
-		webRequest.downloadHandler = (DownloadHandler)new DownloadHandlerBuffer();
+		webRequest.uploadHandler = new UploadHandlerRaw(data);
+		webRequest.downloadHandler = new DownloadHandlerBuffer();
 		yield return webRequest.Send();
 		// Only transport failures land here, while HTTP error statuses go on to parsing.
 		if (webRequest.isNetworkError)

@@ -26,7 +26,7 @@ public class achievementsScrollController : MonoBehaviour {
 		controllers = new List<achievementItemController>();
 		for (int i = 0; i < nr; i++) {
 			GameObject newItem = Instantiate(achievementItemPrefab);
-			achievementItemController controller = (achievementItemController)newItem.GetComponent<achievementItemController>();
+			achievementItemController controller = newItem.GetComponent<achievementItemController>();
 			controller.parentcontroller = this;
 			controller.a=AchievementsManager.Instance.Achievments[i];
 			newItem.transform.SetParent(ContentPanel.transform, false);

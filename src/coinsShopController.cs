@@ -60,7 +60,7 @@ public class coinsShopController : MonoBehaviour, animationEventsListener, IPurc
             // the shared products each time the shop opens.
             p.IsPopular = i == pi;
             p.IsBestDeal = i == dr;
-            GameObject g = GameObject.Instantiate (coinsItemPrefab, coinsPanel.transform, false) as GameObject;
+            GameObject g = GameObject.Instantiate (coinsItemPrefab, coinsPanel.transform, false);
             g.transform.localScale = new Vector3(0.97f, 0.97f, 1f);
             // Rows are 228 units apart, and the rows after them are placed with the same step.
             g.GetComponent<RectTransform>().anchoredPosition = new Vector2(0, -228 * i);

@@ -71,7 +71,7 @@ public class colorizerController : crashHexHandler
 	{
 		Object.DestroyObject (tnt);
 		SoundEffectsManager.Instance.PlayEffect (hex.controller.effectsClips [1]);
-		((powerupsButton)hex.controller.btn_buckets.GetComponent<powerupsButton> ()).setCount (hex.controller.levelMetrics.CurrentPowerUps (1));
+		hex.controller.btn_buckets.GetComponent<powerupsButton> ().setCount (hex.controller.levelMetrics.CurrentPowerUps (1));
 	}
 
 	public override void Select()

@@ -117,7 +117,7 @@ public class crashHex : Hex {
                     colorized = currentColorized = 0;
                     timer = -1;
                         
-					GameObject bnn = UnityEngine.Object.Instantiate (controller.buddyPrefab, colorContainerNode.transform, false) as GameObject;
+					GameObject bnn = UnityEngine.Object.Instantiate (controller.buddyPrefab, colorContainerNode.transform, false);
 					bnn.transform.localScale = new Vector3(0.7f, 0.7f, 1f);
 					currentRepresentationNode = bnn;
 					currentStateHandler = bnn.GetComponent<buddyController>();
@@ -126,7 +126,7 @@ public class crashHex : Hex {
                 
                 case crashHexState.crashHexStateTimer:
                 {
-					GameObject bmm = UnityEngine.Object.Instantiate (controller.timerPrefab, colorContainerNode.transform, false) as GameObject;
+					GameObject bmm = UnityEngine.Object.Instantiate (controller.timerPrefab, colorContainerNode.transform, false);
 					currentRepresentationNode = bmm;
 					currentStateHandler = bmm.GetComponent<timerController>();
 					((timerController)currentStateHandler).SetCounter(timer);
@@ -135,16 +135,16 @@ public class crashHex : Hex {
 
                 case crashHexState.crashHexStateDynamite:
                 {
-					GameObject bmd = UnityEngine.Object.Instantiate (controller.dynaPrefab, colorContainerNode.transform, false) as GameObject;
+					GameObject bmd = UnityEngine.Object.Instantiate (controller.dynaPrefab, colorContainerNode.transform, false);
 					currentRepresentationNode = bmd;
 					currentStateHandler = bmd.GetComponent<DynaPrefabController>();
-					((DynaPrefabController)currentStateHandler).setDirection((int)(dynamite-1));
+					((DynaPrefabController)currentStateHandler).setDirection(dynamite-1);
                 }
                 break;
 
                 case crashHexState.crashHexStateJunk:
                 {
-					GameObject bjk = UnityEngine.Object.Instantiate (controller.junkPrefab, colorContainerNode.transform, false) as GameObject;
+					GameObject bjk = UnityEngine.Object.Instantiate (controller.junkPrefab, colorContainerNode.transform, false);
 					currentRepresentationNode = bjk;
 					currentStateHandler = bjk.GetComponent<junkController>();
                 }
@@ -152,7 +152,7 @@ public class crashHex : Hex {
 
                 case crashHexState.crashHexStateDiamond:
                 {
-					GameObject bjl = UnityEngine.Object.Instantiate (controller.juelPrefab, colorContainerNode.transform, false) as GameObject;
+					GameObject bjl = UnityEngine.Object.Instantiate (controller.juelPrefab, colorContainerNode.transform, false);
 					currentRepresentationNode = bjl;
 
 					currentStateHandler = bjl.GetComponent<diamondController>();
@@ -163,17 +163,17 @@ public class crashHex : Hex {
                 break;
 
                 case crashHexState.crashHexStateRock: {
-					GameObject bmr = UnityEngine.Object.Instantiate (controller.rockPrefab, ColorContainerNode.transform, false) as GameObject;
+					GameObject bmr = UnityEngine.Object.Instantiate (controller.rockPrefab, ColorContainerNode.transform, false);
 					currentRepresentationNode = bmr;
 
 					currentStateHandler = bmr.GetComponent<rockController>();
-					((rockController)currentStateHandler).setHeight((int)rock);
+					((rockController)currentStateHandler).setHeight(rock);
                 }
                 break;
 
                 case crashHexState.crashHexStateBroomed:
                 {
-					GameObject bmb = UnityEngine.Object.Instantiate (controller.broomPrefab, colorContainerNode.transform, false) as GameObject;
+					GameObject bmb = UnityEngine.Object.Instantiate (controller.broomPrefab, colorContainerNode.transform, false);
 					currentRepresentationNode = bmb;
 
 					currentStateHandler = bmb.GetComponent<broomController>();
@@ -184,7 +184,7 @@ public class crashHex : Hex {
 
                 case crashHexState.crashHexStateColorized:
                 {
-					GameObject bmc = UnityEngine.Object.Instantiate (controller.colorizerPrefab, colorContainerNode.transform, false) as GameObject;
+					GameObject bmc = UnityEngine.Object.Instantiate (controller.colorizerPrefab, colorContainerNode.transform, false);
 					currentRepresentationNode = bmc;
 
 					currentStateHandler = bmc.GetComponent<colorizerController>();
@@ -365,7 +365,7 @@ public class crashHex : Hex {
                 broomed = 0;
                 State = crashHexState.crashHexStateDynamite;
 				currentStateHandler.setColor(color);
-				((DynaPrefabController)currentStateHandler).setDirection((int)(dynamite-1));
+				((DynaPrefabController)currentStateHandler).setDirection(dynamite-1);
 			}
             }
     }
@@ -409,7 +409,7 @@ public class crashHex : Hex {
 				depth = 0;
 			// The depth indexes the five-entry sprite table, so it must stay in 0..4. Only the
 			// lower bound is clamped.
-			SpriteRenderer sr = (SpriteRenderer)shapeNode.GetComponent<SpriteRenderer>();
+			SpriteRenderer sr = shapeNode.GetComponent<SpriteRenderer>();
 			sr.sprite = hexesSprites[depth];
 		}
 		}
@@ -442,7 +442,7 @@ public class crashHex : Hex {
 			if (selected) {
 				// Each true assignment makes a new highlight, so setting true twice leaves the
 				// first one without a reference.
-				shapeSelectedObject = UnityEngine.Object.Instantiate (controller.shapeSelectedPrefab, shapeSelectedNode.transform, false) as GameObject;
+				shapeSelectedObject = UnityEngine.Object.Instantiate (controller.shapeSelectedPrefab, shapeSelectedNode.transform, false);
 				if (currentStateHandler != null) {
 					currentStateHandler.Select();
 				}
@@ -478,7 +478,7 @@ public class crashHex : Hex {
 			// created and is not updated for later values above 3.
 			if (required > 3) {
 				if (kingNode == null) {
-					kingNode = UnityEngine.Object.Instantiate (controller.kingPrefab, colorContainerNode.transform, false) as GameObject;
+					kingNode = UnityEngine.Object.Instantiate (controller.kingPrefab, colorContainerNode.transform, false);
 					kingNode.GetComponent<kingController>().setKingSize(required);
 					
 				}
@@ -518,8 +518,8 @@ public class crashHex : Hex {
 					for (int i=0; i<6; i++) {
 						int mask = (int)Mathf.Pow(2, i);
 						if ((walls & mask) == mask) {
-							GameObject wallDown = (GameObject)UnityEngine.Object.Instantiate (controller.wallUnderPrefab, wallsDownNode.transform, false);
-							GameObject wallUp = UnityEngine.Object.Instantiate (controller.wallOverPrefab, wallsUpNode.transform, false) as GameObject;
+							GameObject wallDown = UnityEngine.Object.Instantiate (controller.wallUnderPrefab, wallsDownNode.transform, false);
+							GameObject wallUp = UnityEngine.Object.Instantiate (controller.wallOverPrefab, wallsUpNode.transform, false);
 							
 							wallDown.transform.Rotate(new Vector3(0, 0, -60*i));
 							wallUp.transform.Rotate(new Vector3(0, 0, -60*i));
@@ -553,7 +553,7 @@ public class crashHex : Hex {
 			frozen = value;
 			if (frozen) {
 				if (frozenNode == null) {
-					frozenNode = UnityEngine.Object.Instantiate (controller.frozenPrefab, colorContainerNode.transform, false) as GameObject;
+					frozenNode = UnityEngine.Object.Instantiate (controller.frozenPrefab, colorContainerNode.transform, false);
 					// Sorting order 10 draws the ice above the piece sprites in the same
 					// container.
 					frozenNode.GetComponent<SpriteRenderer>().sortingOrder = 10;
@@ -565,7 +565,7 @@ public class crashHex : Hex {
 					frozenNode = null;
 					// The net-removal effect plays only when ice that was actually shown is
 					// removed.
-					GameObject net = UnityEngine.Object.Instantiate (controller.netRemovePrefab) as GameObject;
+					GameObject net = UnityEngine.Object.Instantiate (controller.netRemovePrefab);
 					net.transform.SetParent(colorContainerNode.transform, false);
 				}
 			}
@@ -578,7 +578,7 @@ public class crashHex : Hex {
 			inSpinner = value;
 			if (inSpinner) {
 				if (spinnerNode == null) {
-					spinnerNode = UnityEngine.Object.Instantiate (controller.spinnerPrefab, shapeNode.transform, false) as GameObject;
+					spinnerNode = UnityEngine.Object.Instantiate (controller.spinnerPrefab, shapeNode.transform, false);
 				}
 			}
 			else {
@@ -618,7 +618,7 @@ public class crashHex : Hex {
 	public void DecreaseDepthCompletelly() {
 		if (depth>0) {
 			shouldShowDecreaseDepth = true;	
-			depthDecreasal = (int)depth;
+			depthDecreasal = depth;
 		}
 	}
 	
@@ -640,14 +640,14 @@ public class crashHex : Hex {
 		case removeHexReason.removeReasonDiamond:
 		case removeHexReason.removeReasonDragonDiamond:
 		{
-			GameObject diaRemoval = UnityEngine.Object.Instantiate (controller.diamondGlowOnlyPrefab) as GameObject;
+			GameObject diaRemoval = UnityEngine.Object.Instantiate (controller.diamondGlowOnlyPrefab);
 			diaRemoval.transform.SetParent(colorContainerNode.transform, false);
 			ShowStars();
 		}
 			break;
 		case removeHexReason.removeReasonDynamite:
 		{
-			GameObject diaRemoval = UnityEngine.Object.Instantiate (controller.dynamiteRemovePrefab) as GameObject;
+			GameObject diaRemoval = UnityEngine.Object.Instantiate (controller.dynamiteRemovePrefab);
 			diaRemoval.transform.SetParent(colorContainerNode.transform, false);
 			diaRemoval.GetComponent<DynaExplosionController>().setColor(this.Color);
 			ShowStars();
@@ -655,7 +655,7 @@ public class crashHex : Hex {
 			break;
 		case removeHexReason.removeReasonPeak5: 
 		{
-			GameObject diaRemoval = UnityEngine.Object.Instantiate (controller.broomAppliedPrefab) as GameObject;
+			GameObject diaRemoval = UnityEngine.Object.Instantiate (controller.broomAppliedPrefab);
 			diaRemoval.transform.SetParent(colorContainerNode.transform, false);
 		}
 			break;
@@ -690,7 +690,7 @@ public class crashHex : Hex {
 			// The particle name and the counter key use the depth before it is reduced. Example:
 			// depth 3 with depthDecreasal 1 counts "cntr_tile_3", drops to depth 2 and shows the
 			// "tile3-grass" sprite. Depth 0 maps to an empty name, so no particles or sound play.
-			string s = removeAnimators[(int)depth];
+			string s = removeAnimators[depth];
 			
 			UserManager.Instance.IncreaseCounter("cntr_tile_" + (depth).ToString(), false);
 			
@@ -705,7 +705,7 @@ public class crashHex : Hex {
 
 			if (s.Length > 0) {
 				UnityEngine.Object particlePrefab = Resources.Load("tiles/" + s);
-				GameObject instantiatedParticles = (GameObject)MonoBehaviour.Instantiate(particlePrefab) as GameObject;
+				GameObject instantiatedParticles = (GameObject)MonoBehaviour.Instantiate(particlePrefab);
 				instantiatedParticles.AddComponent<ParticleSystemAutoDestroy>();
 				instantiatedParticles.transform.SetParent(ColorContainerNode.transform, false);
 
@@ -714,7 +714,7 @@ public class crashHex : Hex {
 		} else
 		if (state == crashHexState.crashHexStateNormal || state == crashHexState.crashHexStateBroomed || state == crashHexState.crashHexStateColorized) {
 			UnityEngine.Object particlePrefab = Resources.Load("startParticles");
-			GameObject instantiatedParticles = (GameObject)MonoBehaviour.Instantiate(particlePrefab) as GameObject;
+			GameObject instantiatedParticles = (GameObject)MonoBehaviour.Instantiate(particlePrefab);
 			ParticleSystem ps = instantiatedParticles.GetComponent<ParticleSystem>();
 			Renderer rend = ps.GetComponent<Renderer>();
 			rend.material.mainTexture = Resources.Load<Texture>("stars/star"+(int)(color));
@@ -899,7 +899,7 @@ public class crashHex : Hex {
 		GameObject[] prefabs = {controller.broomAppliedPrefab, controller.colorizerAppliedPrefab, controller.diamondGlowOnlyPrefab};
 		pointsValue = mscore;
 
-		GameObject diaRemoval = UnityEngine.Object.Instantiate (prefabs[idx]) as GameObject;
+		GameObject diaRemoval = UnityEngine.Object.Instantiate (prefabs[idx]);
 		// This needs a live handler, so it must not be called on an empty or inactive tile.
 		currentStateHandler.Destroy();
 		
@@ -1021,22 +1021,22 @@ public class crashHex : Hex {
 		jo.AddField("active", active);
 		jo.AddField("color", (int)color);
 		jo.AddField("state", (int)state);
-		jo.AddField("depth", (int)depth);
-		jo.AddField("rock", (int)rock);
-		jo.AddField("timer", (int)timer);
-		jo.AddField("junk", (bool)junk);
-		jo.AddField("frozen", (bool)frozen);
-		jo.AddField("dynamite", (int)dynamite);
-		jo.AddField("juel", (bool)juel);
+		jo.AddField("depth", depth);
+		jo.AddField("rock", rock);
+		jo.AddField("timer", timer);
+		jo.AddField("junk", junk);
+		jo.AddField("frozen", frozen);
+		jo.AddField("dynamite", dynamite);
+		jo.AddField("juel", juel);
 		// "tnt" and "currentTnt" hold the broom counts; renaming these keys would break existing
 		// saves.
-		jo.AddField("tnt", (int)broomed);
-		jo.AddField("currentTnt", (int)currentBroomed);
-		jo.AddField("colorized", (int)colorized);
-		jo.AddField("currentColorized", (int)currentColorized);
-		jo.AddField("required", (int)required);
-		jo.AddField("walls", (int)walls);
-		jo.AddField("inSpinner", (bool)inSpinner);
+		jo.AddField("tnt", broomed);
+		jo.AddField("currentTnt", currentBroomed);
+		jo.AddField("colorized", colorized);
+		jo.AddField("currentColorized", currentColorized);
+		jo.AddField("required", required);
+		jo.AddField("walls", walls);
+		jo.AddField("inSpinner", inSpinner);
 		
         return jo;
     }
@@ -1053,10 +1053,10 @@ public class crashHex : Hex {
 		Active = pActive;
 		int pDepth = 0;
 		j.GetField(ref pDepth, "depth", null);
-		Depth = (int)pDepth;
+		Depth = pDepth;
 		int pRock = 0;
 		j.GetField(ref pRock, "rock", null);
-		Rock = (int)pRock;
+		Rock = pRock;
 		int pColor = 0;
         j.GetField(ref pColor, "color", null);
 		Color = (crashHexColor)pColor;

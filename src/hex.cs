@@ -99,7 +99,7 @@ public class Hex : System.IComparable
     public int length()
     {
         // Half the summed absolute cube values, e.g. (2,-1,-1) gives 4 / 2 = 2.
-        return (int)(System.Math.Abs(this.q) + System.Math.Abs(this.r) + System.Math.Abs(this.s)) / 2;
+        return (System.Math.Abs(this.q) + System.Math.Abs(this.r) + System.Math.Abs(this.s)) / 2;
     }
 
     public int distance(Hex h)

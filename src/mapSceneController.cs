@@ -208,7 +208,7 @@ public class mapSceneController : MonoBehaviour, dailyBonusPopController.IDaylyb
 
         // The clouds are parented to the popup canvas, and the scale of 300 is set on that local
         // space.
-        clouds = GameObject.Instantiate (CloudsPrefab, popupCanvas.transform) as GameObject;
+        clouds = GameObject.Instantiate (CloudsPrefab, popupCanvas.transform);
         clouds.transform.localScale = new Vector3 (300, 300, 300);
 
         NavigationController c_n = popupCanvas.GetComponent<NavigationController>();

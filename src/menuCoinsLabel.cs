@@ -9,12 +9,12 @@ public class menuCoinsLabel : MonoBehaviour, LocalizationManager.ILocalizationCh
   private void Start()
   {
     this.onLocalizationChanged();
-    LocalizationManager.Manager.AddListener((LocalizationManager.ILocalizationChangeListener) this);
+    LocalizationManager.Manager.AddListener(this);
   }
 
   private void OnDestroy()
   {
-    LocalizationManager.Manager.RemoveListener((LocalizationManager.ILocalizationChangeListener) this);
+    LocalizationManager.Manager.RemoveListener(this);
   }
 
   private void Update()

@@ -10,7 +10,7 @@ public class playAnimator : MonoBehaviour, LocalizationManager.ILocalizationChan
     // Keeps the play label drawn above sprites of lower sorting order.
     this.lbl_play.GetComponent<MeshRenderer>().sortingOrder = 11;
     this.onLocalizationChanged();
-    LocalizationManager.Manager.AddListener((LocalizationManager.ILocalizationChangeListener) this);
+    LocalizationManager.Manager.AddListener(this);
     // Pulses the button between its scale and 1.1 every second, looping forever.
     gameObject.transform
       .DOScale(1.1f, 1)
@@ -19,7 +19,7 @@ public class playAnimator : MonoBehaviour, LocalizationManager.ILocalizationChan
 
   private void OnDestroy()
   {
-    LocalizationManager.Manager.RemoveListener((LocalizationManager.ILocalizationChangeListener) this);
+    LocalizationManager.Manager.RemoveListener(this);
   }
 
   public void onLocalizationChanged()

@@ -277,7 +277,7 @@ public class pregamePopupController: MonoBehaviour, animationEventsListener
 	{
 		SoundEffectsManager.Instance.PlayEffect (Resources.Load<AudioClip> ("sounds/tap"));
 		NavigationController item = mapController.popupCanvas.GetComponent<NavigationController>();
-		GameObject pregamePopup = (GameObject) Instantiate (simplePopup);
+		GameObject pregamePopup = Instantiate (simplePopup);
 		simpleAnimatedPopupController ctrl = pregamePopup.GetComponent<simpleAnimatedPopupController> ();
 		ctrl.popupname = "tnt";
 		item.Push (pregamePopup);
@@ -287,7 +287,7 @@ public class pregamePopupController: MonoBehaviour, animationEventsListener
 	{
 		SoundEffectsManager.Instance.PlayEffect (Resources.Load<AudioClip> ("sounds/tap"));
 		NavigationController item = mapController.popupCanvas.GetComponent<NavigationController>();
-		GameObject pregamePopup = (GameObject) Instantiate (simplePopup);
+		GameObject pregamePopup = Instantiate (simplePopup);
 		simpleAnimatedPopupController ctrl = pregamePopup.GetComponent<simpleAnimatedPopupController> ();
 		ctrl.popupname = "Colorizer";
 		item.Push (pregamePopup);
