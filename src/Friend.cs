@@ -115,13 +115,13 @@ public class Friend
         return j_friend;
     }
 
-    public void UpdateScores(JSONObject jSONObject)
+    public void UpdateScores(JSONObject json)
     {
         // Clearing replaces the whole score set; maxlevel is not reset, so it never drops below an
         // earlier value.
         scores.Clear();
 
-        List<JSONObject> jscores = jSONObject.list;
+        List<JSONObject> jscores = json.list;
 
         foreach (JSONObject jscore in jscores)
         {

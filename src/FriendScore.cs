@@ -8,12 +8,12 @@ public class FriendScore
 
     public FriendScore() {}
 
-    public FriendScore(JSONObject jSONObject)
+    public FriendScore(JSONObject json)
     {
         // The field names must match the keys that toJSON writes, so saved data reloads.
-        level = (int)jSONObject["levelid"].i;
-        score = (int)jSONObject["bestscore"].i;
-        stars = (int)jSONObject["stars"].i;
+        level = (int)json["levelid"].i;
+        score = (int)json["bestscore"].i;
+        stars = (int)json["stars"].i;
     }
 
     public JSONObject toJSON()

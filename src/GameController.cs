@@ -315,13 +315,13 @@ public class GameController : MonoBehaviour, IRestInterfaceListener {
 		}
 		foreach (string s in levelInfo.tileinfo.Keys) {
 			TileRecord tr = levelInfo.tileinfo [s];
-			crashHex nh = (crashHex)map.Hexes [s];
-			nh.Enabled = tr.Enabled;
-			nh.Depth = tr.Depth;
-			nh.Rock = tr.Rock;
-			nh.Frozen = tr.Frozen;
-			nh.Required = tr.Required;
-			nh.Walls = tr.Walls;
+			crashHex h = (crashHex)map.Hexes [s];
+			h.Enabled = tr.Enabled;
+			h.Depth = tr.Depth;
+			h.Rock = tr.Rock;
+			h.Frozen = tr.Frozen;
+			h.Required = tr.Required;
+			h.Walls = tr.Walls;
 		}
 			
 		foreach (List<string> ln in levelInfo.Spinners) {
@@ -374,8 +374,8 @@ public class GameController : MonoBehaviour, IRestInterfaceListener {
 			// one special. Each check uses its own roll, which is why the chances are not
 			// independent.
 			if (h.Color == crashHex.crashHexColor.crashHexColorUndefined && h.canTakePowerUp) {
-				int prob  = RandomManager.Instance.Range(0,100);
-				if (prob < levelInfo.initialJunkProbability && jc < levelInfo.maxInitialJunks) {
+				int junkRoll  = RandomManager.Instance.Range(0,100);
+				if (junkRoll < levelInfo.initialJunkProbability && jc < levelInfo.maxInitialJunks) {
 					h.Junk = true;
 					jc++;
 				} else {
@@ -383,20 +383,20 @@ public class GameController : MonoBehaviour, IRestInterfaceListener {
 					// 0 is left for Undefined.
 					int col  = RandomManager.Instance.Range(1,levelInfo.nColors+1);
 					h.Color = (crashHex.crashHexColor)col;
-					int prob3  = RandomManager.Instance.Range(0,100);
-					if (prob3 < levelInfo.initialTimerProbability && tc < levelInfo.maxInitialTimers) {
+					int timerRoll  = RandomManager.Instance.Range(0,100);
+					if (timerRoll < levelInfo.initialTimerProbability && tc < levelInfo.maxInitialTimers) {
 						// Timers start somewhere between 1 and maxTimerCount.
 						h.Timer = RandomManager.Instance.Range(0,levelInfo.maxTimerCount)+1;
 						tc++;
 					} else {
-						int prob1 = RandomManager.Instance.Range(0,100);
-						if (prob1 < levelInfo.initialBroomsProbability && bc < levelInfo.maxInitialBrooms) {
+						int broomRoll = RandomManager.Instance.Range(0,100);
+						if (broomRoll < levelInfo.initialBroomsProbability && bc < levelInfo.maxInitialBrooms) {
 							h.Broomed = 5;
 							++levelMetrics.PowerupsCreated[0];
 							bc++;
 						} else {
-							int prob2  = RandomManager.Instance.Range(0,100);
-							if (prob2 < levelInfo.initialColorizersProbability && cc < levelInfo.maxInitialColorizers) {
+							int colorizerRoll  = RandomManager.Instance.Range(0,100);
+							if (colorizerRoll < levelInfo.initialColorizersProbability && cc < levelInfo.maxInitialColorizers) {
 								h.Colorized = 5 ;
 								++levelMetrics.PowerupsCreated[1];
 								cc++;
@@ -708,10 +708,10 @@ public class GameController : MonoBehaviour, IRestInterfaceListener {
 									// Colour index 0 (white) is used at the ends that touch a
 									// wildcard, since wildcards have no entry of their own in
 									// colors.
-									int clINdex = currentHex.Color != crashHex.crashHexColor.crashHexColorAll ? (int)currentHex.Color : 0;
-									int clrI = (prev.Color != crashHex.crashHexColor.crashHexColorAll ? (int)prev.Color : 0);
-									lr.startColor = colors [clINdex];
-									lr.endColor = colors [clrI];
+									int currentColorIndex = currentHex.Color != crashHex.crashHexColor.crashHexColorAll ? (int)currentHex.Color : 0;
+									int prevColorIndex = (prev.Color != crashHex.crashHexColor.crashHexColorAll ? (int)prev.Color : 0);
+									lr.startColor = colors [currentColorIndex];
+									lr.endColor = colors [prevColorIndex];
 									Transform t = lr.gameObject.transform.GetChild (0);
 									t.localScale = new Vector3 (0.2f, 0.2f, 0.2f);
 									t.position = prev.ShapeNode.transform.position;
@@ -2152,8 +2152,8 @@ public class GameController : MonoBehaviour, IRestInterfaceListener {
                 LoadLevel();
                 RandomizeLevel();
 
-				JSONObject hexi = j.GetField ("history");
-				HistoryManager.Instance.StartPlayback (hexi);
+				JSONObject history = j.GetField ("history");
+				HistoryManager.Instance.StartPlayback (history);
 			}
 
 			break;

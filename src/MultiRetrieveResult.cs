@@ -13,10 +13,10 @@ public class MultiRetrieveResult : ResultBase {
 	/// <summary>
 	/// Expects both "errors" and "results" arrays in the response.
 	/// </summary>
-	public MultiRetrieveResult(JSONObject jSONObject) : base (jSONObject) {
+	public MultiRetrieveResult(JSONObject json) : base (json) {
 
 		results = new List <RetrieveResult> ();
-		List <JSONObject> list_results = jSONObject ["results"].list;
+		List <JSONObject> list_results = json ["results"].list;
 		foreach (JSONObject resobj in list_results) {
 			RetrieveResult res = new RetrieveResult (resobj);
 			results.Add (res);

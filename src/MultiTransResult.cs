@@ -10,10 +10,10 @@ public class MultiTransResult : ResultBase {
 
 	private MultiTransRequest request;
 
-	public MultiTransResult(JSONObject jSONObject) : base (jSONObject) {
+	public MultiTransResult(JSONObject json) : base (json) {
 
 		results = new List <TransResult> ();
-		List <JSONObject> list_results = jSONObject ["results"].list;
+		List <JSONObject> list_results = json ["results"].list;
 		for (int i=0; i < list_results.Count; i++) {
 			JSONObject resobj = list_results [i];
 

@@ -40,13 +40,13 @@ public class ParticleSystemAutoDestroy : MonoBehaviour
             if (!childeps[i].IsAlive()) { allIsOver[i+1] = true; }
         }
 
-        bool notincluded = true;
+        bool allOver = true;
         foreach (bool b in allIsOver)
         {
-            if (!b) { notincluded = false; break; }
+            if (!b) { allOver = false; break; }
         }
 
-        if (notincluded)
+        if (allOver)
         {
             Destroy(gameObject);
         }

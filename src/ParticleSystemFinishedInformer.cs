@@ -59,13 +59,13 @@ public class ParticleSystemFinishedInformer : MonoBehaviour
             if ((childeps[i]) && !childeps[i].isPlaying) { allIsOver[i + 1] = true; }
         }
 
-        bool notincluded = true;
+        bool allOver = true;
         foreach (bool b in allIsOver)
         {
-            if (!b) { notincluded = false; break; }
+            if (!b) { allOver = false; break; }
         }
 
-        if (notincluded && hasStarted)
+        if (allOver && hasStarted)
         {
             hasStarted = false;
             foreach (ParticleSystemFinishedListener listener in delegates)

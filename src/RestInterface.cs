@@ -150,8 +150,8 @@ public class RestInterface : MonoBehaviour {
 		UnityWebRequest webRequest = new UnityWebRequest(theurl);
 		webRequest.method = "POST";
 
-		JSONObject jSON = req.toJSON ();
-		byte[] data = Encoding.UTF8.GetBytes (jSON.ToString(false));
+		JSONObject requestJson = req.toJSON ();
+		byte[] data = Encoding.UTF8.GetBytes (requestJson.ToString(false));
 		webRequest.uploadHandler = new UploadHandlerRaw(data);
 		webRequest.downloadHandler = new DownloadHandlerBuffer();
 		yield return webRequest.Send();
@@ -165,20 +165,20 @@ public class RestInterface : MonoBehaviour {
 
 			// When there is no listener, the response is only logged and never parsed.
 			if (req.listener != null) {
-				JSONObject jSONObject = new JSONObject (webRequest.downloadHandler.text, -2, false, false);
+				JSONObject responseJson = new JSONObject (webRequest.downloadHandler.text, -2, false, false);
 				// An empty body also counts as a wrong response, even if parsing produced an
 				// object.
-				if (jSONObject == null || webRequest.downloadHandler.text.Length == 0) {
+				if (responseJson == null || webRequest.downloadHandler.text.Length == 0) {
                     HandleError(req, "Wrong Response");
 				}else{
 
                     ResultBase res = null;
 
 					if (isRetrieve (req)) {
-                        res = new MultiRetrieveResult(jSONObject);
+                        res = new MultiRetrieveResult(responseJson);
                         ((MultiRetrieveResult)res).Request = (MultiRetrieveRequest)req;
 					} else {
-                        res = new MultiTransResult(jSONObject);
+                        res = new MultiTransResult(responseJson);
                         ((MultiTransResult)res).Request = (MultiTransRequest)req;
 					}
 

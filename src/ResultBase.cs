@@ -8,12 +8,12 @@ public class ResultBase {
     protected List<string> errors;
 
 	/// <summary>
-	/// jSONObject["errors"] must exist, because .list is read without a null check.
+	/// json["errors"] must exist, because .list is read without a null check.
 	/// </summary>
-	public ResultBase (JSONObject jSONObject){
+	public ResultBase (JSONObject json){
 
 		errors = new List <string>();
-		List <JSONObject> error_nodes = jSONObject ["errors"].list;
+		List <JSONObject> error_nodes = json ["errors"].list;
 		for (int i = 0; i < error_nodes.Count; i++) {
 			errors.Add (error_nodes[i].str);
 		}

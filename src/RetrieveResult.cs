@@ -13,10 +13,10 @@ public class RetrieveResult :ResultBase {
 	public RetrieveResult(){
 	}
 
-	public RetrieveResult(JSONObject jSONObject):base(jSONObject){
+	public RetrieveResult(JSONObject json):base(json){
 
 		retrievables = new List <Dictionary<string, JSONObject>>();
-		List <JSONObject> retrievablenodes = jSONObject ["retrievables"].list;
+		List <JSONObject> retrievablenodes = json ["retrievables"].list;
 		foreach (JSONObject r in retrievablenodes) {
 			Dictionary<string, JSONObject> rr = new Dictionary <string, JSONObject>();
 			// Keys are copied one by one; a repeated key would make Dictionary.Add throw.

@@ -46,8 +46,8 @@ public class SpecialAdOfferPopupController : MonoBehaviour, animationEventsListe
             item.navigationController.Pop();
             break;
         case 1: //show reward ad
-            NavigationItem input = this.GetComponent<NavigationItem>();
-            input.navigationController.Pop();
+            NavigationItem navigationItem = this.GetComponent<NavigationItem>();
+            navigationItem.navigationController.Pop();
             // The ad starts after the pop, tagged with the placement name used for analytics.
             RewardedVideoManager.Instance.PlayRewardedAd("SpecialOffer");
             break;

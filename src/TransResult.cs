@@ -5,8 +5,8 @@ public class TransResult :ResultBase {
 
 	JSONObject resobject;
 
-	public TransResult(JSONObject jSONObject):base(jSONObject){
-		resobject = jSONObject ["resobject"];
+	public TransResult(JSONObject json):base(json){
+		resobject = json ["resobject"];
 	}
 
 	public TransResult(){

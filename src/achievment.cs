@@ -23,35 +23,35 @@ public class achievment
   {
     get
     {
-      string str1 = string.Empty;
+      string rewardKey = string.Empty;
       switch (this.rtype)
       {
         case "coin":
-          str1 = "coin";
+          rewardKey = "coin";
           break;
         case "token":
-          str1 = "ticket";
+          rewardKey = "ticket";
           break;
         case "DP0":
-          str1 = "Bombsplash";
+          rewardKey = "Bombsplash";
           break;
         case "DP1":
-          str1 = "Xploder";
+          rewardKey = "Xploder";
           break;
         case "DP2":
-          str1 = "DragonDiamond";
+          rewardKey = "DragonDiamond";
           break;
         case "DP3":
-          str1 = "Dynaline";
+          rewardKey = "Dynaline";
           break;
         case "DP4":
-          str1 = "Pickaboom";
+          rewardKey = "Pickaboom";
           break;
       }
       // The plural key is the singular plus "s", so each reward needs both keys localized.
       if (this.rnum > 1)
-        str1 += "s";
-      return LocalizationManager.GetString("Reward") + ": " + this.rnum.ToString() + " " + LocalizationManager.GetString(str1) + "!";
+        rewardKey += "s";
+      return LocalizationManager.GetString("Reward") + ": " + this.rnum.ToString() + " " + LocalizationManager.GetString(rewardKey) + "!";
     }
   }
 

@@ -69,10 +69,10 @@ public class coinsShopController : MonoBehaviour, animationEventsListener, IPurc
             bic.Product = p;
         }
 
-        bool aa = ProductsManager.Instance.ShouldShowRemoveAds;
+        bool showRemoveAds = ProductsManager.Instance.ShouldShowRemoveAds;
         // Height is 595 for the top, plus 228 per row, plus 190 for the bottom, plus 228 more if
         // remove-ads shows. Example: 6 products without remove-ads give 595 + 1368 + 190 = 2153.
-        float newheight = 595 + ps.Count * 228 + 190 + (aa ? 1 : 0) * 228;
+        float newheight = 595 + ps.Count * 228 + 190 + (showRemoveAds ? 1 : 0) * 228;
         // y is the running offset for the rows placed after the products.
         float y = ps.Count * 228;
 
@@ -117,13 +117,13 @@ public class coinsShopController : MonoBehaviour, animationEventsListener, IPurc
             rc.deltaH = 0;
         }
 
-        RectTransform transform = rc.gameObject.GetComponent<RectTransform>();
-        transform.sizeDelta = new Vector2 (transform.sizeDelta.x, newheight);
-        RectTransform rectTransform = bg.GetComponent<RectTransform>();
-        rectTransform.sizeDelta = new Vector2 (rectTransform.sizeDelta.x, newheight);
+        RectTransform ropesTransform = rc.gameObject.GetComponent<RectTransform>();
+        ropesTransform.sizeDelta = new Vector2 (ropesTransform.sizeDelta.x, newheight);
+        RectTransform bgTransform = bg.GetComponent<RectTransform>();
+        bgTransform.sizeDelta = new Vector2 (bgTransform.sizeDelta.x, newheight);
         // The anchored position is set from the new height before UpdateSizeAndPosition captures
         // it as the start point.
-        transform.anchoredPosition = new Vector2 (rectTransform.anchoredPosition.x, newheight);
+        ropesTransform.anchoredPosition = new Vector2 (bgTransform.anchoredPosition.x, newheight);
         rc.UpdateSizeAndPosition ();
         PresentRopes ();
     }
@@ -183,8 +183,8 @@ public class coinsShopController : MonoBehaviour, animationEventsListener, IPurc
             item.navigationController.Pop();
             break;
         case 1: //show reward ad
-            NavigationItem input = this.GetComponent<NavigationItem> ();
-            input.navigationController.Pop ();
+            NavigationItem navigationItem = this.GetComponent<NavigationItem> ();
+            navigationItem.navigationController.Pop ();
             // The ad plays only after the popup has popped, so the video never runs beneath a
             // closing popup.
             RewardedVideoManager.Instance.PlayRewardedAd (string.Empty);

@@ -32,12 +32,12 @@ public class colorizerController : crashHexHandler
 			// three must stay in step.
 			hex.controller.levelMetrics.PowerupsCollected [1]++;
 
-			GameObject simpleTnt = Object.Instantiate (hex.controller.aquireColorizerPrefab);
-			simpleTnt.transform.SetParent (hex.colorContainerNode.transform, false);
+			GameObject acquireEffect = Object.Instantiate (hex.controller.aquireColorizerPrefab);
+			acquireEffect.transform.SetParent (hex.colorContainerNode.transform, false);
 
 
-			GameObject tnt = Object.Instantiate (hex.controller.simpleColorizerPrefab);
-			tnt.transform.SetParent (hex.colorContainerNode.transform, false);
+			GameObject colorizer = Object.Instantiate (hex.controller.simpleColorizerPrefab);
+			colorizer.transform.SetParent (hex.colorContainerNode.transform, false);
 
 			Vector3[] fourCornersArray = new Vector3[4];
 			hex.controller.btn_buckets.GetComponent<RectTransform> ().GetWorldCorners (fourCornersArray);
@@ -50,13 +50,13 @@ public class colorizerController : crashHexHandler
 			Sequence seq = DOTween.Sequence ();
 			// Timeline: the move runs 0–1s while the token grows to 1.7x until 0.65s, then shrinks
 			// back to 1x and fades out over 0.65–1s.
-			seq.Append (tnt.transform.DOMove (w, 1f, false).SetEase (Ease.OutQuad));
-			seq.Join (tnt.transform.DOScale (new Vector3 (1.7f, 1.7f, 1), 0.65f));
-			seq.Insert (0.65f, tnt.transform.DOScale (new Vector3 (1f, 1f, 1), 0.35f));
-			seq.Join (tnt.GetComponent<SpriteRenderer> ().DOFade (0f, 0.35f));
+			seq.Append (colorizer.transform.DOMove (w, 1f, false).SetEase (Ease.OutQuad));
+			seq.Join (colorizer.transform.DOScale (new Vector3 (1.7f, 1.7f, 1), 0.65f));
+			seq.Insert (0.65f, colorizer.transform.DOScale (new Vector3 (1f, 1f, 1), 0.35f));
+			seq.Join (colorizer.GetComponent<SpriteRenderer> ().DOFade (0f, 0.35f));
 			// The button count updates only after the flight finishes, so the number changes as
 			// the token arrives.
-			seq.OnComplete(()=>this.onDestroyAnimOk(tnt));
+			seq.OnComplete(()=>this.onDestroyAnimOk(colorizer));
 		}
 
 		buddyController buddy = gameObject.GetComponent<buddyController> ();
@@ -67,9 +67,9 @@ public class colorizerController : crashHexHandler
 		}
 	}
 
-	private void onDestroyAnimOk(GameObject tnt)
+	private void onDestroyAnimOk(GameObject colorizer)
 	{
-		Object.DestroyObject (tnt);
+		Object.DestroyObject (colorizer);
 		SoundEffectsManager.Instance.PlayEffect (hex.controller.effectsClips [1]);
 		hex.controller.btn_buckets.GetComponent<powerupsButton> ().setCount (hex.controller.levelMetrics.CurrentPowerUps (1));
 	}

@@ -21,8 +21,8 @@ public class mapItemController : MonoBehaviour
 			// prefab.
 			index = value;
 			Object pr = Resources.Load ("maps/map_"+index.ToString());
-			GameObject instialion = (GameObject)Instantiate(pr, this.gameObject.transform,false);
-			instialion.GetComponent<mapPrefabProxy> ().listController = listController;
+			GameObject mapInstance = (GameObject)Instantiate(pr, this.gameObject.transform,false);
+			mapInstance.GetComponent<mapPrefabProxy> ().listController = listController;
 		}
 	}
 

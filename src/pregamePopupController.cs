@@ -276,20 +276,20 @@ public class pregamePopupController: MonoBehaviour, animationEventsListener
 	public void onTntHelp()
 	{
 		SoundEffectsManager.Instance.PlayEffect (Resources.Load<AudioClip> ("sounds/tap"));
-		NavigationController item = mapController.popupCanvas.GetComponent<NavigationController>();
-		GameObject pregamePopup = Instantiate (simplePopup);
-		simpleAnimatedPopupController ctrl = pregamePopup.GetComponent<simpleAnimatedPopupController> ();
+		NavigationController c_n = mapController.popupCanvas.GetComponent<NavigationController>();
+		GameObject helpPopup = Instantiate (simplePopup);
+		simpleAnimatedPopupController ctrl = helpPopup.GetComponent<simpleAnimatedPopupController> ();
 		ctrl.popupname = "tnt";
-		item.Push (pregamePopup);
+		c_n.Push (helpPopup);
 	}
 
 	public void onColorizerHelp()
 	{
 		SoundEffectsManager.Instance.PlayEffect (Resources.Load<AudioClip> ("sounds/tap"));
-		NavigationController item = mapController.popupCanvas.GetComponent<NavigationController>();
-		GameObject pregamePopup = Instantiate (simplePopup);
-		simpleAnimatedPopupController ctrl = pregamePopup.GetComponent<simpleAnimatedPopupController> ();
+		NavigationController c_n = mapController.popupCanvas.GetComponent<NavigationController>();
+		GameObject helpPopup = Instantiate (simplePopup);
+		simpleAnimatedPopupController ctrl = helpPopup.GetComponent<simpleAnimatedPopupController> ();
 		ctrl.popupname = "Colorizer";
-		item.Push (pregamePopup);
+		c_n.Push (helpPopup);
 	}
 }

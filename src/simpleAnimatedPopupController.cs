@@ -21,9 +21,9 @@ public class simpleAnimatedPopupController : MonoBehaviour, animationEventsListe
         lbl_title.text = LocalizationManager.GetString (basetitle);
         // The subtitle key is the title key with a "d" prefix.
         lbl_subtitle.text = LocalizationManager.GetString ("d" + basetitle);
-        Object obj = Resources.Load ("popers/" + j ["prefab"].str);
+        Object contentPrefab = Resources.Load ("popers/" + j ["prefab"].str);
         // The content prefab is placed inside the panel, under the title.
-        Object.Instantiate (obj, panel.transform);
+        Object.Instantiate (contentPrefab, panel.transform);
     }
 
     // Update is called once per frame

@@ -8,8 +8,8 @@ public class widthScaler : MonoBehaviour
     void Start()
     {
         // E.g. aspect 0.5625: 1451.25 / 2048 ≈ 0.709, so a scale of 1 becomes about 0.709.
-        float height = Camera.main.aspect * 2580;
-        float f = 1-(height / 2048);
+        float width = Camera.main.aspect * 2580;
+        float f = 1-(width / 2048);
 
 
         this.transform.localScale -= new Vector3(f, f, 0);
