@@ -363,8 +363,7 @@ public class GameController : MonoBehaviour, IRestInterfaceListener {
 	}
 
 	void RandomizeLevel(){
-		int nSpecials = 0;
-		int jc = nSpecials; int tc = nSpecials; int bc = nSpecials; int cc = nSpecials;
+		int jc = 0; int tc = 0; int bc = 0; int cc = 0;
 		// Keys are walked in random order so the caps on junks, timers, brooms and colorizers do
 		// not always fall on the same corner of the board.
 		List<string> keys = map.RandomizeKeys ();
@@ -524,7 +523,7 @@ public class GameController : MonoBehaviour, IRestInterfaceListener {
                                     ++levelMetrics.DragonPowersUsed [0];
 									btn_dragon1.GetComponent<powerupsButton> ().setCount (DragonPowersManager.Instance.CurrentPower(0));
 									StopBombing (false);
-									GameObject ob = Instantiate (DragonBombParticles, currentHex.colorContainerNode.transform);
+									Instantiate (DragonBombParticles, currentHex.colorContainerNode.transform);
 									GameObject ba = Instantiate (broomAppliedPrefab);
 									ba.transform.SetParent (currentHex.colorContainerNode.transform, false);
 								}
@@ -542,7 +541,7 @@ public class GameController : MonoBehaviour, IRestInterfaceListener {
                                     DragonPowersManager.Instance.RemovePower (1);
 									btn_dragon2.GetComponent<powerupsButton> ().setCount (DragonPowersManager.Instance.CurrentPower(1));
 									StopDragonX (false);
-									GameObject ob = Instantiate (DragonXParticles, currentHex.colorContainerNode.transform);
+									Instantiate (DragonXParticles, currentHex.colorContainerNode.transform);
 									GameObject ba = Instantiate (broomAppliedPrefab);
 									ba.transform.SetParent (currentHex.colorContainerNode.transform, false);
 								}
@@ -560,7 +559,7 @@ public class GameController : MonoBehaviour, IRestInterfaceListener {
                                     DragonPowersManager.Instance.RemovePower (3);
 									btn_dragon4.GetComponent<powerupsButton> ().setCount (DragonPowersManager.Instance.CurrentPower(3));
 									StopDragonLine (false);
-									GameObject ob = Instantiate (DragonLineParticles, currentHex.colorContainerNode.transform);
+									Instantiate (DragonLineParticles, currentHex.colorContainerNode.transform);
 									GameObject ba = Instantiate (broomAppliedPrefab);
 									ba.transform.SetParent (currentHex.colorContainerNode.transform, false);
 								}
@@ -1352,7 +1351,7 @@ public class GameController : MonoBehaviour, IRestInterfaceListener {
 			}
 			if (special != null) {
 				special.ClearDropingFeatures ();
-				GameObject pe = Instantiate (powerupsEntryPrefab, special.colorContainerNode.transform, false);
+				Instantiate (powerupsEntryPrefab, special.colorContainerNode.transform, false);
 				yield return new WaitForSeconds (0.6f);
 			}
 
@@ -1366,9 +1365,7 @@ public class GameController : MonoBehaviour, IRestInterfaceListener {
 			crashHex last = (crashHex)map.Hexes [currlst [currlst.Count - 1]];
 			crashHex first = new crashHex (last.q, last.r);
 			first.CopyCharacteristics (last);
-			Vector3 pos;
-			Vector3 lp = last.ColorContainerNode.transform.position;
-			pos = new Vector3 (lp.x, last.ColorContainerNode.transform.position.y, last.ColorContainerNode.transform.position.z);
+			Vector3 pos = last.ColorContainerNode.transform.position;
 			for (int i = currlst.Count - 1; i > 0; i--) {
 				crashHex h = (crashHex)map.Hexes [currlst [i]];
 				crashHex h1 = (crashHex)map.Hexes [currlst [i-1]];
@@ -2107,7 +2104,7 @@ public class GameController : MonoBehaviour, IRestInterfaceListener {
 		switch (tag) {
 		case 1:
 			{
-				JSONObject j = (mres as MultiRetrieveResult).GetResult (0).GetRetrievable (0) ["rt_main"];
+				JSONObject j = m.GetResult (0).GetRetrievable (0) ["rt_main"];
 
 				int levelIndex = 0;
 				j.GetField (ref levelIndex, "level");
@@ -2140,7 +2137,7 @@ public class GameController : MonoBehaviour, IRestInterfaceListener {
 			break;
 		case 2:
 			{
-				JSONObject j = (mres as MultiRetrieveResult).GetResult (0).GetRetrievable (0) ["rt_main"];
+				JSONObject j = m.GetResult (0).GetRetrievable (0) ["rt_main"];
 
 				int levelIndex = 0;
 				j.GetField (ref levelIndex, "level");

@@ -9,8 +9,6 @@ public class OffersTimer : MonoBehaviour
 
     public static OffersTimer Instance   { get { return m_instance; } }
 
-    public OffersTimer() {}
-
     void Awake()
     {
         m_instance = this;

@@ -9,8 +9,6 @@ public class ParticleSystemAutoDestroy : MonoBehaviour
     ParticleSystem[] childeps;
     bool[] allIsOver;
 
-    public ParticleSystemAutoDestroy() { }
-
     public void Start()
     {
         AudioSource audiosrc = GetComponent<AudioSource>();

@@ -54,7 +54,6 @@ public class PauseController : MonoBehaviour, animationEventsListener
 		
 		ropes.UpdateSizeAndPosition ();
 		ropes.Present ();
-		RectTransform ropesTransform = ropes.gameObject.GetComponent<RectTransform> ();
 		friendsBar.finalpos = -navHeightSize + 300f;
 
 		// The friends bar slides in half a second after the ropes.

@@ -2,8 +2,6 @@ using UnityEngine;
 
 public class RemoveOnAnimationComplete : MonoBehaviour
 {
-    public RemoveOnAnimationComplete() { }
-
     /// <summary>
     /// Destroys the whole GameObject; an animation event calling it must use this exact name.
     /// </summary>

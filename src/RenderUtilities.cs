@@ -8,8 +8,6 @@ using DG.Tweening;
 /// </summary>
 public class RenderUtilities
 {
-    public RenderUtilities() { }
-
     public static void Enable(GameObject parent, bool enable)
     {
         // Only the first matching component counts: a SpriteRenderer is toggled in place, while

@@ -18,8 +18,6 @@ public class RestInterface : MonoBehaviour {
 
     private static RestInterface m_instance;
 
-	public RestInterface() { }
-
     public static RestInterface Instance{
 	    get {
             return m_instance;
@@ -165,7 +163,7 @@ public class RestInterface : MonoBehaviour {
 
 			// When there is no listener, the response is only logged and never parsed.
 			if (req.listener != null) {
-				JSONObject responseJson = new JSONObject (webRequest.downloadHandler.text, -2, false, false);
+				JSONObject responseJson = new JSONObject (webRequest.downloadHandler.text);
 				// An empty body also counts as a wrong response, even if parsing produced an
 				// object.
 				if (responseJson == null || webRequest.downloadHandler.text.Length == 0) {

@@ -23,7 +23,7 @@ public class ResultBase {
         errors =  new List <string>();
     }
 
-	public System.Collections.Generic.List<string> Errors {
+	public List<string> Errors {
 		get {
 			return errors;
 		}

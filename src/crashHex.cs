@@ -635,8 +635,7 @@ public class crashHex : Hex {
 			currentStateHandler.Destroy();
 
 		}
-		removeHexReason r = removeReason;
-		switch ( r ) {
+		switch ( removeReason ) {
 		case removeHexReason.removeReasonDiamond:
 		case removeHexReason.removeReasonDragonDiamond:
 		{

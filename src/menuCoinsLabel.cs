@@ -25,7 +25,6 @@ public class menuCoinsLabel : MonoBehaviour, LocalizationManager.ILocalizationCh
   {
     // The "#" in the localized text is replaced by the remote LoginRewardCoins value, so both a
     // language switch and a remote change show through.
-    string str = LocalizationManager.GetString("menulogincoins").Replace("#", RemoteSettingsManager.Instance.GetInt("LoginRewardCoins").ToString());
-    this.GetComponent<Text>().text = str;
+    this.GetComponent<Text>().text = LocalizationManager.GetString("menulogincoins").Replace("#", RemoteSettingsManager.Instance.GetInt("LoginRewardCoins").ToString());
   }
 }

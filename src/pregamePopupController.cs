@@ -98,7 +98,6 @@ public class pregamePopupController: MonoBehaviour, animationEventsListener
 
 		cntrl.Present ();
 
-		RectTransform t = cntrl.gameObject.GetComponent<RectTransform> ();
 		// Friends bar ends 300 above the popup's bottom edge.
 		fBar.finalpos = - h+300;
 		Invoke ("ShowFriendsBar", 0.5f);

@@ -16,7 +16,7 @@ public class simpleAnimatedPopupController : MonoBehaviour, animationEventsListe
     // Use this for initialization
     void Start () {
         TextAsset ta = Resources.Load<TextAsset> ("popers/" + popupname);
-        JSONObject j = new JSONObject (ta.text, -2, false, false);
+        JSONObject j = new JSONObject (ta.text);
         string basetitle = j ["title"].str;
         lbl_title.text = LocalizationManager.GetString (basetitle);
         // The subtitle key is the title key with a "d" prefix.

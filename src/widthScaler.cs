@@ -2,8 +2,6 @@ using UnityEngine;
 
 public class widthScaler : MonoBehaviour
 {
-    public widthScaler() { }
-
     // Start is called before the first frame update
     void Start()
     {

@@ -4,8 +4,6 @@ public class worldResizer : MonoBehaviour
 {
     public GameObject sizeObject;
 
-    public worldResizer() {}
-
     // Start is called before the first frame update
     void Start()
     {

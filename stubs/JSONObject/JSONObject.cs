@@ -42,7 +42,7 @@ public class JSONObject {
 		Make(t);
 	}
 
-	public JSONObject(string str, int maxDepth = -2, bool storeExcessLevels = false, bool strict = false) {
+	public JSONObject(string str) {
 		try {
 			JsonDocumentOptions o = new JsonDocumentOptions { AllowTrailingCommas = true, CommentHandling = JsonCommentHandling.Skip };
 			using (JsonDocument d = JsonDocument.Parse(str, o))
@@ -60,8 +60,8 @@ public class JSONObject {
 			AddField(kv.Key, kv.Value);
 	}
 
-	public static JSONObject Create(string val, int maxDepth = -2, bool storeExcessLevels = false, bool strict = false) {
-		return new JSONObject(val, maxDepth, storeExcessLevels, strict);
+	public static JSONObject Create(string val) {
+		return new JSONObject(val);
 	}
 
 	void Make(Type t) {
