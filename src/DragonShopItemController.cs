@@ -85,7 +85,7 @@ public class DragonShopItemController : MonoBehaviour {
 		ropes.ShowMessage (LocalizationManager.GetString("nocoins"));			
 
 		// The coins widget is looked up under the ropes, not under this item.
-		GameObject coinsWidget = ropes.gameObject.gameObject.GetComponentInChildren<coinsWidgetController>().gameObject;
+		GameObject coinsWidget = ropes.gameObject.GetComponentInChildren<coinsWidgetController>().gameObject;
 		DOTween.Complete(coinsWidget.transform);
 		coinsWidget.transform.DOShakeScale(0.5f, 1.0f, 10, 90, true);
 	}

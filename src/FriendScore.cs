@@ -18,7 +18,7 @@ public class FriendScore
 
     public JSONObject toJSON()
     {
-        JSONObject j = new JSONObject(JSONObject.Type.OBJECT); ;
+        JSONObject j = new JSONObject(JSONObject.Type.OBJECT);
 
         j.AddField("levelid", level);
         j.AddField("bestscore", score);

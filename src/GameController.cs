@@ -339,7 +339,7 @@ public class GameController : MonoBehaviour, IRestInterfaceListener {
 			}
 		}
 
-		lbl_level.text= ((GameManager.Instance.CurrentLevelIndex+1)).ToString();
+		lbl_level.text= (GameManager.Instance.CurrentLevelIndex+1).ToString();
 		lbl_score.text=levelMetrics.CurrentScore.ToString();
 		lbl_movements.text=(levelInfo.movements).ToString();
 		lbl_toClear.text=(toClearLeft ()).ToString();
@@ -479,9 +479,9 @@ public class GameController : MonoBehaviour, IRestInterfaceListener {
 									UserManager.Instance.IncreaseCounter ("cntr_tnts",false);
                                     ++levelMetrics.PowerupsUsed [0];
 									btn_brooms.GetComponent<powerupsButton> ().setCount (levelMetrics.CurrentPowerUps (0));
-									// false keeps levelStatus as Brooming so MakeRemoval, which
-									// already ran, saw that status. MakeRemoval then sets it to
-									// Animating.
+									// MakeRemoval ran while the status was still Brooming and
+									// has set it to Animating; false keeps that instead of
+									// going back to Active.
 									StopBrooming (false);
 								}
 								break;

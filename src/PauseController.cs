@@ -128,7 +128,7 @@ public class PauseController : MonoBehaviour, animationEventsListener
 		PlayerPrefs.SetFloat ("musicVol", sld_music.value);
 		PlayerPrefs.SetFloat ("effectsVol", sld_effects.value);
 		SoundEffectsManager.Instance.Volume = sld_effects.value;
-		MusicManager.Instance.Volume = sld_music.value;;
+		MusicManager.Instance.Volume = sld_music.value;
 
 
 		switch (tag) 

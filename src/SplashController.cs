@@ -20,7 +20,6 @@ public class SplashController : MonoBehaviour
         AchievementsManager.Instance.CheckSessionAchievment();
         PendingsManager.Instance.AddPendingSession();
         PendingsManager.Instance.SendPendings("all");
-        // Reading Instance is enough to load the saved data.
         var load = GameManager.Instance; // to trigger load savedata
         LeaderboardManager.Instance.Refetch();
 

@@ -232,8 +232,8 @@ public class crashHex : Hex {
 
 	
     /// <summary>
-    /// The tile is rebuilt as a plain piece whatever it held before; the content flags are not
-    /// touched.
+    /// The tile is rebuilt as a plain piece whatever it held before; on an enabled, active tile
+    /// that drops the broom and colorizer counts and the timer, and no other content flag.
     /// </summary>
     public bool Enabled {
         get { return enabled; }

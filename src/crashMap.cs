@@ -152,8 +152,7 @@ public class crashMap : Map {
 	public JSONObject GetState() {
 		JSONObject map = new JSONObject (JSONObject.Type.OBJECT);
 		foreach(crashHex h in this.hexes.Values) {
-			// Each hex's state is stored under its own key, so a hex whose key is already present
-			// overwrites the earlier field.
+			// Each hex's state is stored under its own key.
 			map.AddField (h.Key (), h.GetState ());
 		}
 

@@ -11,8 +11,8 @@ public class levelCompleteAnimationController : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		// The sprite names come from localization so each language can use its own artwork.
-		awsome.GetComponent<SpriteRenderer>().sprite = Resources.Load<Sprite> (LocalizationManager.GetString(("awsome_sprite")));
-		resqued.GetComponent<SpriteRenderer>().sprite = Resources.Load<Sprite> (LocalizationManager.GetString(("resqued_sprite")));
+		awsome.GetComponent<SpriteRenderer>().sprite = Resources.Load<Sprite> (LocalizationManager.GetString("awsome_sprite"));
+		resqued.GetComponent<SpriteRenderer>().sprite = Resources.Load<Sprite> (LocalizationManager.GetString("resqued_sprite"));
 	}
 	
 	// Update is called once per frame

@@ -8,8 +8,7 @@ public class themeUpdater : MonoBehaviour
     void Start()
     {
         string theme = WorldsManager.Instance.CurrentWorld.prefab;
-        // Resources.Load returns null for an unknown prefab path, and the parent assignment then
-        // throws.
+        // Resources.Load returns null for an unknown prefab path, and Instantiate then throws.
         var toClone = Instantiate(Resources.Load(theme, typeof(GameObject))) as GameObject;
         toClone.transform.parent = root.transform;
         toClone.transform.SetAsFirstSibling();
