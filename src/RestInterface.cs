@@ -65,9 +65,7 @@ public class RestInterface : MonoBehaviour {
             // Files are named "ld" plus the leaderboard key, and an existing file is overwritten
             // only by a picture that arrived.
             string path = System.IO.Path.Combine(Application.persistentDataPath, "ld" + p.Key + ".jpg");
-			if (string.IsNullOrEmpty(www.error) && www.bytes.Length > 0)
-				System.IO.File.WriteAllBytes(path, www.bytes);
-			www.Dispose();
+			SavePicture(www, path);
 		}
 
         LeaderboardManager.Instance.onLeaderImagesDownloaded ();
@@ -86,9 +84,7 @@ public class RestInterface : MonoBehaviour {
             WWW www = new WWW(f.picture);
             yield return www;
 			string path = System.IO.Path.Combine(Application.persistentDataPath, f.LocalPicturePath());
-            if (string.IsNullOrEmpty(www.error) && www.bytes.Length > 0)
-                System.IO.File.WriteAllBytes(path, www.bytes);
-            www.Dispose();
+            SavePicture(www, path);
         }
 
         FriendsManager.Instance.onFriendsImagesDownloaded ();
@@ -103,10 +99,15 @@ public class RestInterface : MonoBehaviour {
 		WWW www = new WWW(url);
 		yield return www;
 		string path = System.IO.Path.Combine(Application.persistentDataPath, localName);
+		SavePicture(www, path);
+
+	}
+
+	// A picture that arrived replaces the file at path; a failed or empty download keeps the old one.
+	static void SavePicture(WWW www, string path){
 		if (string.IsNullOrEmpty(www.error) && www.bytes.Length > 0)
 			System.IO.File.WriteAllBytes(path, www.bytes);
 		www.Dispose();
-
 	}
 
     public void DownloadTempImage(string url, IImageDownloadedListener l){

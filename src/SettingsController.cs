@@ -196,7 +196,8 @@ public class settingsController : MonoBehaviour, IUserLogedInStateChangedListene
         var pgo = root.navigationController.TopGameObject;
 
         // The newly exposed screen gets its ropes presented again if it has a ropesController.
-        if (pgo != null && pgo.GetComponentInChildren<ropesController>() != null)
-            pgo.GetComponentInChildren<ropesController>().Present();
+        var ropes = pgo != null ? pgo.GetComponentInChildren<ropesController>() : null;
+        if (ropes != null)
+            ropes.Present();
     }
 }
